@@ -4,7 +4,6 @@ using UnityEngine;
 using Newtonsoft.Json.Linq;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using EasingCore;
 
 public partial class GoToWorkManager : MonoBehaviour {
     /// <summary>

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Extensions;
 using Newtonsoft.Json.Linq;
 
 public partial class GoToWorkManager : MonoBehaviour

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Newtonsoft.Json.Linq;
-using DevilkingBackKeyControl;
 
 public partial class GoToWorkManager : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using Stores;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,0 +1,21 @@
+// Stands in for the game's server: starts the loopback stand-in until the process is stopped.
+using System;
+
+namespace GameServer
+{
+	public static class Program
+	{
+		public static void Main(string[] args)
+		{
+			// --urls <url> (as ASP.NET takes it), else ASPNETCORE_URLS, else the client's default.
+			string st_Url = Environment.GetEnvironmentVariable("ASPNETCORE_URLS") ?? "http://127.0.0.1:5080";
+			for (int i = 0; i + 1 < args.Length; i++)
+			{
+				if (args[i] == "--urls") st_Url = args[i + 1];
+			}
+			ServerHost serverHost = ServerHost.Start(st_Url.Split(';')[0]);
+			Console.WriteLine("GameServer listening on " + serverHost.Url);
+			serverHost.WaitForShutdown();
+		}
+	}
+}
