@@ -449,7 +449,7 @@ public class LoadingManager : MonoBehaviour
 			}
 			else
 			{
-				if (SceneManager.GetActiveScene().name == "Main")
+				if (SceneManager.GetActiveScene().name == "Main2")
 				{
 					MainManager.mainManager.setEventList();
 				}
@@ -464,11 +464,11 @@ public class LoadingManager : MonoBehaviour
 						e.Message.Data["dt_PushStartTime"], e.Message.Data["dt_PushFinishTime"]);
 					go_Push.GetComponent<PushControl>().setOnClickAction(() =>
 					{
-						// A sort "1" push opens Main2 unless Main is already active. Sorts "2" and
+						// A sort "1" push opens Main2 unless Main2 is already active. Sorts "2" and
 						// "3" reload this loading scene.
 						if (e.Message.Data["it_PushSort"] == "1")
 						{
-							if (SceneManager.GetActiveScene().name != "Main")
+							if (SceneManager.GetActiveScene().name != "Main2")
 							{
 								SceneManager.LoadScene("Main2");
 							}

@@ -385,12 +385,12 @@ namespace GameServer
 		}
 
 		/// <summary>A reward by the client's item codes: 0 money, 1 devil gold, 2 skin pieces, 3 PVE tickets,
-		/// 1x shop item ShopSort x (the ad-free pass: lg_Count days), 1xx material [tier][kind], 2xx weapon of rank x/10.</summary>
+		/// 13 the ad-free pass (lg_Count days, MainManager tests 13), 1x shop item ShopSort x, 1xx material [tier][kind], 2xx weapon of rank x/10.</summary>
 		static void Grant(Req r, int it_Code, long lg_Count)
 		{
 			JObject d = r.Data;
 			if (it_Code < 4) State.AddNum(d, new[] { "lg_UserMoney", "it_UserDevilGold", "it_UserSkinPiece", "it_UserPVETicket" }[it_Code], lg_Count);
-			else if (it_Code / 10 == 1 && it_Code % 10 == r.state.it_ShopADFreePass)
+			else if (it_Code == 13)
 			{
 				DateTime dt_From = State.Date(d, "dt_UserADFreeFinishTime");
 				State.Put(d, "dt_UserADFreeFinishTime", (dt_From > DateTime.UtcNow ? dt_From : DateTime.UtcNow).AddDays(lg_Count).ToString(State.st_DateFormat, CultureInfo.InvariantCulture));

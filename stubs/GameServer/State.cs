@@ -32,7 +32,7 @@ namespace GameServer
 		public Dictionary<string, JObject> ht_Coupon = new Dictionary<string, JObject>();
 		public HashSet<string> hs_Receipt = new HashSet<string>();
 		// Params.ShopSort values the server must know; reward codes 10-19 are shop items ShopSort (code % 10).
-		public int it_ShopFatigueRecovery = 0, it_ShopADFreePass = 3, it_ShopNameChange = 10;
+		public int it_ShopFatigueRecovery = 0, it_ShopADFreePass = 9, it_ShopNameChange = 7;
 
 		public State(string st_TemplateJson) { jo_Template = JObject.Parse(st_TemplateJson); }
 
@@ -53,6 +53,7 @@ namespace GameServer
 			user.st_UserPlayerId = string.IsNullOrEmpty(st_PlayerId) ? "guest-" + Guid.NewGuid().ToString("N") : st_PlayerId;
 			user.it_LoginSort = string.IsNullOrEmpty(st_PlayerId) ? 2 : 1;
 			user.jo_Data["it_UserIdx"] = user.it_UserIdx;
+			user.jo_Data["st_UserId"] = user.st_UserPlayerId;
 			al_User.Add(user);
 			ht_UserByToken[user.st_UserToken] = user;
 			ht_UserByPlayerId[user.st_UserPlayerId] = user;
@@ -63,6 +64,7 @@ namespace GameServer
 		{
 			ht_UserByPlayerId.Remove(user.st_UserPlayerId);
 			user.st_UserPlayerId = st_PlayerId;
+			user.jo_Data["st_UserId"] = st_PlayerId;
 			ht_UserByPlayerId[st_PlayerId] = user;
 		}
 

@@ -68,8 +68,7 @@ namespace UnityEngine.StandIn
 		{
 			Time.it_Frame++;
 			it_Stage = 0;
-			Time.db_Delta = FRAME * Time.timeScale;
-			Time.db_Time += Time.db_Delta;
+			Time.db_Time += FRAME * Time.timeScale;
 			Time.db_Real += FRAME;
 			Action a;
 			for (int n = actions.Count; n > 0 && actions.TryDequeue(out a); n--)
@@ -115,7 +114,7 @@ namespace UnityEngine.StandIn
 			reported.Clear();
 			while (actions.TryDequeue(out _)) { }
 			st_Scene = ""; st_PendingScene = null; QuitRequested = false; bl_Building = false; it_Stage = 3;
-			Time.db_Time = Time.db_Fixed = Time.db_Real = Time.db_Delta = 0; Time.it_Frame = 0; Time.timeScale = 1f; Time.bl_InFixed = false;
+			Time.db_Time = Time.db_Fixed = Time.db_Real = 0; Time.it_Frame = 0; Time.timeScale = 1f; Time.bl_InFixed = false;
 			Input.EndFrame();
 			PlayerPrefs.Reload();
 			Firebase.Messaging.FirebaseMessaging.Reset();

@@ -64,18 +64,14 @@ namespace UnityEngine
 	// The player's clock: each frame is 1/30 s of real time, scaled by timeScale for game time.
 	public sealed class Time
 	{
-		internal static double db_Time, db_Fixed, db_Real, db_Delta;
+		internal static double db_Time, db_Fixed, db_Real;
 		internal static bool bl_InFixed;
 		internal static int it_Frame;
 
 		public static float timeScale { get; set; } = 1f;
 		public static float time { get { return (float)(bl_InFixed ? db_Fixed : db_Time); } }
-		public static float deltaTime { get { return bl_InFixed ? fixedDeltaTime : (float)db_Delta; } }
 		public static float fixedTime { get { return (float)db_Fixed; } }
 		public static float fixedDeltaTime { get; set; } = 1f / 30f;
-		public static float unscaledTime { get { return (float)db_Real; } }
-		public static float realtimeSinceStartup { get { return (float)db_Real; } }
-		public static int frameCount { get { return it_Frame; } }
 	}
 
 	public sealed class Screen

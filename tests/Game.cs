@@ -1,0 +1,31 @@
+// Test helper: the server stand-in in-process on a free loopback port, and the player as its own
+// process (a fresh game start, as a user runs it) driven by a script of player commands.
+using System;
+using System.Diagnostics;
+using System.IO;
+using GameServer;
+
+public sealed class Game : IDisposable
+{
+	public readonly ServerHost Server = ServerHost.Start("http://127.0.0.1:0");
+	public readonly string DataDir = Directory.CreateTempSubdirectory("player-").FullName;
+
+	public string Run(params string[] commands)
+	{
+		string script = Path.Combine(DataDir, "script.txt");
+		File.WriteAllLines(script, commands);
+		ProcessStartInfo psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+		psi.ArgumentList.Add(typeof(GamePlayer).Assembly.Location);
+		psi.ArgumentList.Add(script);
+		psi.Environment["GAME_SERVER_URL"] = Server.Url;
+		psi.Environment["PLAYER_DATA_DIR"] = DataDir;
+		psi.Environment["LANG"] = "ko_KR.UTF-8";
+		using Process p = Process.Start(psi);
+		var err = p.StandardError.ReadToEndAsync();
+		string output = p.StandardOutput.ReadToEnd();
+		if (!p.WaitForExit(120000)) p.Kill(true);
+		return output + err.Result;
+	}
+
+	public void Dispose() { Server.Dispose(); Directory.Delete(DataDir, true); }
+}
