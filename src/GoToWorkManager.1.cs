@@ -169,9 +169,6 @@ public partial class GoToWorkManager : MonoBehaviour
         bl_PigeonTutorial = PlayerPrefs.HasKey("PigeonTutorial");
         bl_RandomBoxTutorial = PlayerPrefs.HasKey("ItemBoxTutorial");
 
-        // 연타 화면은 터널 / 황금 고블린 때만 (ButtonActive.HitRepeat)
-        go_HitRepeat.SetActive(false);
-
         // 터치 판정용 UI 크기 (캔버스 단위)
         v2_ScreenSize = GameObject.Find("UI").GetComponent<RectTransform>().sizeDelta;
 

@@ -206,6 +206,7 @@ public class GamePlayer
 		if (tx != null && tx.enabled && tx.text.Length > 0)
 			tw.WriteLine(st_Path + " = \"" + tx.text.Replace("\r\n", "\\n").Replace("\n", "\\n") + "\"");
 		if (Runtime.Peek(t.gameObject, typeof(Button)) != null) tw.WriteLine("[button] " + st_Path);
+		else if (Runtime.IsPanel(t.gameObject)) tw.WriteLine("[panel] " + st_Path);
 		for (int i = 0; i < t.childCount; i++) Print(t.GetChild(i), st_Path + "/" + t.GetChild(i).name);
 	}
 }

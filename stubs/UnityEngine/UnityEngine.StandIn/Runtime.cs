@@ -45,6 +45,7 @@ namespace UnityEngine.StandIn
 		public static GameObject[] Roots { get { return roots.Select(t => t.go).ToArray(); } }
 
 		// The component already on g (no placeholder adding).
+		public static bool IsPanel(GameObject g) { return g.isPanel; }
 		public static Component Peek(GameObject g, Type type) { return g.Peek(type); }
 
 		// A root object that hands out what code asks of it (scene content that is not written).
@@ -454,13 +455,14 @@ namespace UnityEngine.StandIn
 				Type e = ft.GetElementType();
 				bool bl_Made = typeof(Object).IsAssignableFrom(e) && e.Assembly == engine && (e == typeof(GameObject) || !e.IsAbstract);
 				Array a = Array.CreateInstance(e, bl_Made ? 10 : 0);
-				for (int i = 0; i < a.Length; i++) a.SetValue(MakeValue(e, name + "_" + i, owner), i);
+				for (int i = 0; i < a.Length; i++) a.SetValue(e == typeof(GameObject) ? Child(owner, name + "_" + i) : MakeValue(e, name + "_" + i, owner), i);
 				return a;
 			}
 			if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
 			if (!typeof(Object).IsAssignableFrom(ft)) return null;
 			if (ft.Assembly != engine) return typeof(Component).IsAssignableFrom(ft) ? Script(ft, name, owner) : null;
-			if (ft == typeof(GameObject)) return Child(owner, name);
+			// A scene's single GameObject reference is a panel the code shows when needed: it starts hidden.
+			if (ft == typeof(GameObject)) { GameObject g = Child(owner, name); g.m_Active = false; g.isPanel = true; return g; }
 			if (typeof(Component).IsAssignableFrom(ft)) return CanAdd(ft) ? Child(owner, name).GetComponent(ft) : null;
 			return MakeAsset(name, ft == typeof(Object) ? typeof(GameObject) : ft);
 		}

@@ -41,7 +41,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> comps = new List<Component>();
 		internal Transform tf;
-		internal bool m_Active = true, isPlaceholder, isAsset, dontDestroy;
+		internal bool m_Active = true, isPlaceholder, isAsset, dontDestroy, isPanel;
 		string m_Tag = "Untagged";
 
 		public GameObject()
