@@ -8,7 +8,10 @@ using GameServer;
 public sealed class Game : IDisposable
 {
 	public readonly ServerHost Server = ServerHost.Start("http://127.0.0.1:0");
-	public readonly string DataDir = Directory.CreateTempSubdirectory("player-").FullName;
+	public string DataDir = Directory.CreateTempSubdirectory("player-").FullName;
+
+	// Another phone: a fresh data folder against the same server.
+	public void NewDevice() { DataDir = Directory.CreateTempSubdirectory("player-").FullName; }
 
 	public string Run(params string[] commands)
 	{
