@@ -6,8 +6,8 @@ public class ManholeControl : MonoBehaviour
     {
         Item,
         Obstacle,
-        Normal, // 비 오는 날 일반 맨홀: 발사하지 않고 부딪히면 넘어짐 (00.GoToWorkManager.cs)
-        Moving  // 비 오는 날 움직이는 맨홀: 가까워지면 뚜껑이 들썩임 (Obstacle과 같은 Attack)
+        Normal, // 비 오는 날 맨홀 (00.GoToWorkManager.cs): Item 이 아니라 발사하지 않는다
+        Moving
     }
 
     public SpriteRenderer sr_Manhole;
@@ -26,7 +26,7 @@ public class ManholeControl : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if ((manholeSort == ManholeSort.Obstacle || manholeSort == ManholeSort.Moving) && !bl_Attack)
+        if (manholeSort == ManholeSort.Obstacle && !bl_Attack)
         {
             // Obstacle manholes attack once, as soon as they are under 8 units ahead, or already
             // passed.

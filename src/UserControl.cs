@@ -541,9 +541,9 @@ public class UserControl : MonoBehaviour
             {
                 col.GetComponent<TimeMachineControl>().GetItem();
             }
-            else if (col.tag == "Boss" && col.GetComponent<BossControl>().getBossState() == Params.UnitState.Normal) // mended: was Params.BossState.Move; getBossState() returns Params.UnitState
+            else if (col.tag == "Boss" && col.GetComponent<BossControl>().getBossState() == Params.UnitState.Normal)
             {
-                // The boss is told about the hit on any contact while it is in Move. The reaction
+                // The boss is told about the hit on any contact while it is in its Normal state. The reaction
                 // then depends on the unit state: Normal takes a hit and half a second of
                 // invincibility, and Fever ends at once.
                 col.GetComponent<BossControl>().Crash();
@@ -691,7 +691,7 @@ public class UserControl : MonoBehaviour
                         if (!manholeControl.isCrash())
                         {
                             manholeControl.Crash();
-                            if (manholeControl.getMonholeSort() == ManholeControl.ManholeSort.Item) // mended: was Params.ManholeSort.Hippocamp; the launching manhole is ManholeControl's Item
+                            if (manholeControl.getMonholeSort() == ManholeControl.ManholeSort.Item)
                             {
                                 bl_Fly = true;
                                 v2_CurrentSpeed.y = Params.v2_ManholeSpeed.y;
@@ -858,7 +858,7 @@ public class UserControl : MonoBehaviour
                         PeopleControl peopleControl = col.GetComponent<PeopleControl>();
                         // Only moving people not yet crashed count. In a tunnel they are pushed
                         // aside with no penalty.
-                        if (peopleControl.getPeopleState() == Params.UnitState.Normal && !peopleControl.isCrash()) // mended: was Params.PeopleState.Move; getPeopleState() returns Params.UnitState
+                        if (peopleControl.getPeopleState() == Params.UnitState.Normal && !peopleControl.isCrash())
                         {
                             if (bl_Tunnel)
                                 peopleControl.FeverCrash();
@@ -882,7 +882,7 @@ public class UserControl : MonoBehaviour
                     else if (col.tag == "Angel")
                     {
                         AngelControl angelControl = col.GetComponent<AngelControl>();
-                        if (angelControl.getAngelState() == Params.UnitState.Normal && !angelControl.isCrash()) // mended: was Params.AngelState.Move; getAngelState() returns Params.UnitState
+                        if (angelControl.getAngelState() == Params.UnitState.Normal && !angelControl.isCrash())
                         {
                             if (bl_Tunnel)
                                 angelControl.FeverCrash();
@@ -1101,7 +1101,7 @@ public class UserControl : MonoBehaviour
                         if (!manholeControl.isCrash())
                         {
                             manholeControl.Crash();
-                            if (manholeControl.getMonholeSort() == ManholeControl.ManholeSort.Item) // mended: was Params.ManholeSort.Hippocamp; the launching manhole is ManholeControl's Item
+                            if (manholeControl.getMonholeSort() == ManholeControl.ManholeSort.Item)
                             {
                                 bl_Fly = true;
                                 onButtonActive(Params.ButtonActive.ActiveMoveOnly);
@@ -1280,7 +1280,7 @@ public class UserControl : MonoBehaviour
                         if (!manholeControl.isCrash())
                         {
                             manholeControl.Crash();
-                            if (manholeControl.getMonholeSort() == ManholeControl.ManholeSort.Item) // mended: was Params.ManholeSort.Hippocamp; the launching manhole is ManholeControl's Item
+                            if (manholeControl.getMonholeSort() == ManholeControl.ManholeSort.Item)
                             {
                                 bl_Fly = true;
                                 onButtonActive(Params.ButtonActive.ActiveMoveOnly);

@@ -8,10 +8,13 @@ using GameServer;
 public sealed class Game : IDisposable
 {
 	public readonly ServerHost Server = ServerHost.Start("http://127.0.0.1:0");
-	public string DataDir = Directory.CreateTempSubdirectory("player-").FullName;
+	readonly string st_Root = Directory.CreateTempSubdirectory("player-").FullName;
+	public string DataDir;
+
+	public Game() { NewDevice(); }
 
 	// Another phone: a fresh data folder against the same server.
-	public void NewDevice() { DataDir = Directory.CreateTempSubdirectory("player-").FullName; }
+	public void NewDevice() { DataDir = Directory.CreateDirectory(Path.Combine(st_Root, Guid.NewGuid().ToString("N"))).FullName; }
 
 	public string Run(params string[] commands)
 	{
@@ -30,5 +33,5 @@ public sealed class Game : IDisposable
 		return output + err.Result;
 	}
 
-	public void Dispose() { Server.Dispose(); Directory.Delete(DataDir, true); }
+	public void Dispose() { Server.Dispose(); Directory.Delete(st_Root, true); }
 }
