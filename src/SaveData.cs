@@ -327,6 +327,12 @@ public class SaveData
 		return JsonConvert.DeserializeObject<T>(st_Json, js_Settings);
 	}
 
+	// 목록에서 조건에 맞는 첫 항목 (목록이 없거나 없으면 null)
+	static T find<T>(T[] ja_List, System.Predicate<T> match) where T : class
+	{
+		return ja_List == null ? null : System.Array.Find(ja_List, match);
+	}
+
 	static T toData<T>(JObject jo_Data, string st_Key)
 	{
 		JToken jt_Value;
@@ -419,17 +425,7 @@ public class SaveData
 
 	public UserChrData getUserChrDataByChrIdx(Params.ChrSort chrSort)
 	{
-		if (userData.ja_UserChrList != null)
-		{
-			for (int i = 0; i < userData.ja_UserChrList.Length; i++)
-			{
-				if (userData.ja_UserChrList[i].it_ChrIdx == (int)chrSort)
-				{
-					return userData.ja_UserChrList[i];
-				}
-			}
-		}
-		return null;
+		return find(userData.ja_UserChrList, x => x.it_ChrIdx == (int)chrSort);
 	}
 
 	public bool hasUserChrDataByUserChrIdx(int it_UserChrIdx)
@@ -439,17 +435,7 @@ public class SaveData
 
 	public UserChrData getUserChrDataByUserChrIdx(int it_UserChrIdx)
 	{
-		if (userData.ja_UserChrList != null)
-		{
-			for (int i = 0; i < userData.ja_UserChrList.Length; i++)
-			{
-				if (userData.ja_UserChrList[i].it_UserChrIdx == it_UserChrIdx)
-				{
-					return userData.ja_UserChrList[i];
-				}
-			}
-		}
-		return null;
+		return find(userData.ja_UserChrList, x => x.it_UserChrIdx == it_UserChrIdx);
 	}
 
 	// 이미 있는 캐릭터(같은 it_UserChrIdx 또는 it_ChrIdx)면 갱신, 없으면 추가
@@ -473,17 +459,7 @@ public class SaveData
 
 	public WeaponData getWeaponData(int it_WeaponIdx)
 	{
-		if (userData.ja_WeaponList != null)
-		{
-			for (int i = 0; i < userData.ja_WeaponList.Length; i++)
-			{
-				if (userData.ja_WeaponList[i].it_WeaponIdx == it_WeaponIdx)
-				{
-					return userData.ja_WeaponList[i];
-				}
-			}
-		}
-		return null;
+		return find(userData.ja_WeaponList, x => x.it_WeaponIdx == it_WeaponIdx);
 	}
 
 	public void setWeaponList(string st_Json)
@@ -535,17 +511,7 @@ public class SaveData
 
 	public ComData getComDataByComIdx(int it_ComIdx)
 	{
-		if (userData.ja_ComList != null)
-		{
-			for (int i = 0; i < userData.ja_ComList.Length; i++)
-			{
-				if (userData.ja_ComList[i].it_ComIdx == it_ComIdx)
-				{
-					return userData.ja_ComList[i];
-				}
-			}
-		}
-		return null;
+		return find(userData.ja_ComList, x => x.it_ComIdx == it_ComIdx);
 	}
 
 	public bool hasComDataByComPos(int it_ComPos)
@@ -555,17 +521,7 @@ public class SaveData
 
 	public ComData getComDataByComPos(int it_ComPos)
 	{
-		if (userData.ja_ComList != null)
-		{
-			for (int i = 0; i < userData.ja_ComList.Length; i++)
-			{
-				if (userData.ja_ComList[i].it_ComPos == it_ComPos)
-				{
-					return userData.ja_ComList[i];
-				}
-			}
-		}
-		return null;
+		return find(userData.ja_ComList, x => x.it_ComPos == it_ComPos);
 	}
 
 	public void removeComData(int it_ComIdx)
@@ -583,17 +539,7 @@ public class SaveData
 
 	public CooperationData getCooperationData(int it_ComIdx)
 	{
-		if (userData.ja_CooperationList != null)
-		{
-			for (int i = 0; i < userData.ja_CooperationList.Length; i++)
-			{
-				if (userData.ja_CooperationList[i].it_ComIdx == it_ComIdx)
-				{
-					return userData.ja_CooperationList[i];
-				}
-			}
-		}
-		return null;
+		return find(userData.ja_CooperationList, x => x.it_ComIdx == it_ComIdx);
 	}
 
 	// 협력 해제 푸시: 그 마왕과의 협력을 모두 지운다.
@@ -631,17 +577,7 @@ public class SaveData
 
 	public UserCardData getUserCardData(int it_CardPos)
 	{
-		if (userData.ja_UserCardList != null)
-		{
-			for (int i = 0; i < userData.ja_UserCardList.Length; i++)
-			{
-				if (userData.ja_UserCardList[i].it_CardPos == it_CardPos)
-				{
-					return userData.ja_UserCardList[i];
-				}
-			}
-		}
-		return null;
+		return find(userData.ja_UserCardList, x => x.it_CardPos == it_CardPos);
 	}
 
 	#endregion
@@ -665,15 +601,8 @@ public class SaveData
 
 	public DataShop getDataShop(Params.ShopSort shopSort)
 	{
-		for (int i = 0; i < ja_DataShopList.Length; i++)
-		{
-			if (ja_DataShopList[i].it_ShopIdx == (int)shopSort)
-			{
-				return ja_DataShopList[i];
-			}
-		}
 		// 표에 없는 상품은 팔지 않는다.
-		return new DataShop { it_ShopIdx = (int)shopSort, it_ShopMoney = -1, it_ShopDevilGold = -1 };
+		return find(ja_DataShopList, x => x.it_ShopIdx == (int)shopSort) ?? new DataShop { it_ShopIdx = (int)shopSort, it_ShopMoney = -1, it_ShopDevilGold = -1 };
 	}
 
 	// ja_DataExchangeList[i] 가 Params.Exchange i
@@ -717,15 +646,8 @@ public class SaveData
 	public DataSkin getDataSkin(int it_ChrIdx, int it_SkinIdx)
 	{
 		int it_ShopIdx = Params.getSkinIdx(it_ChrIdx, it_SkinIdx);
-		for (int i = 0; i < ja_DataSkinList.Length; i++)
-		{
-			if (ja_DataSkinList[i].it_ShopIdx == it_ShopIdx)
-			{
-				return ja_DataSkinList[i];
-			}
-		}
 		// 표에 없는 스킨은 팔지 않는다.
-		return new DataSkin { it_ShopIdx = it_ShopIdx, it_ShopMoney = -1, it_ShopDevilGold = -1 };
+		return find(ja_DataSkinList, x => x.it_ShopIdx == it_ShopIdx) ?? new DataSkin { it_ShopIdx = it_ShopIdx, it_ShopMoney = -1, it_ShopDevilGold = -1 };
 	}
 
 	#endregion
