@@ -44,8 +44,10 @@ namespace UnityEngine.StandIn
 
 		public static GameObject[] Roots { get { return roots.Select(t => t.go).ToArray(); } }
 
-		// The component already on g (no placeholder adding).
+		// A placeholder made for a scene's single GameObject reference (shown by `screen` when active).
 		public static bool IsPanel(GameObject g) { return g.isPanel; }
+
+		// The component already on g (no placeholder adding).
 		public static Component Peek(GameObject g, Type type) { return g.Peek(type); }
 
 		// A root object that hands out what code asks of it (scene content that is not written).
@@ -369,7 +371,7 @@ namespace UnityEngine.StandIn
 
 		static GameObject CopyTree(GameObject s, Dictionary<object, object> map, List<Component> sources)
 		{
-			GameObject g = new GameObject(s.m_Name, s.isPlaceholder) { m_Active = s.m_Active, tag = s.tag };
+			GameObject g = new GameObject(s.m_Name, s.isPlaceholder) { m_Active = s.m_Active, isPanel = s.isPanel, tag = s.tag };
 			map[s] = g;
 			foreach (Component c in s.comps)
 			{
