@@ -33,5 +33,15 @@ public sealed class Game : IDisposable
 		return output + err.Result;
 	}
 
+	// A player who signed up as a guest on this device, named the devil king and watched the intro:
+	// the next Run starts at Loading and, with "call LoadingManager.OnClickLoginGuest", reaches Main2.
+	public User NewPlayer(string st_Name)
+	{
+		Run("call LoadingManager.OnClickAgree", "wait 1", "call LoadingManager.OnClickLoginGuest", "wait 1",
+			"set LoadingManager.tx_DevilkingName.text " + st_Name, "call LoadingManager.OnClickDuplicateCheck", "wait 1",
+			"call LoadingManager.OnClickDevilkingNameSet", "wait 1", "call IntroManager.OnClickIntroSkip", "wait 1");
+		return Server.State.ByName(st_Name);
+	}
+
 	public void Dispose() { Server.Dispose(); Directory.Delete(st_Root, true); }
 }

@@ -18,13 +18,6 @@ public class LoadingJobTests
 
 	static string[] Then(params string[][] parts) { return parts.SelectMany(p => p).ToArray(); }
 
-	// A player who signed up as a guest, named the devil king and watched the intro.
-	static User NewPlayer(Game g, string st_Name)
-	{
-		g.Run(Then(AgreeAndGuest, Name(st_Name), new[] { "call IntroManager.OnClickIntroSkip", "wait 1" }));
-		return g.Server.State.ByName(st_Name);
-	}
-
 	[Fact]
 	public void J1_TermsAskedOnceAndRefusingQuits()
 	{
@@ -90,7 +83,7 @@ public class LoadingJobTests
 	public void J4_NameChecksRefuseEmptyWideAndTakenNames()
 	{
 		using Game g = new Game();
-		NewPlayer(g, "Mammon");
+		g.NewPlayer("Mammon");
 		g.NewDevice();
 		string st_Out = g.Run(Then(AgreeAndGuest,
 			new[] { "set LoadingManager.tx_DevilkingName.text ", "call LoadingManager.OnClickDuplicateCheck", "screen", "call PopupControl.Close", "wait 1" },
@@ -109,7 +102,7 @@ public class LoadingJobTests
 	public void J5_ChangedTermsAreAcceptedBeforePlaying()
 	{
 		using Game g = new Game();
-		User user = NewPlayer(g, "Asmodeus");
+		User user = g.NewPlayer("Asmodeus");
 		user.bl_TermChanged = true;
 		string st_Out = g.Run("call LoadingManager.OnClickLoginGuest", "wait 1", "screen", "call LoadingManager.OnClickPlay", "wait 1", "scene");
 		Assert.Contains("[panel] LoadingManager/go_TermChange", st_Out);
@@ -121,7 +114,7 @@ public class LoadingJobTests
 	public void J6_WithdrawNeedsTheDevilkingName()
 	{
 		using Game g = new Game();
-		User user = NewPlayer(g, "Baal");
+		User user = g.NewPlayer("Baal");
 		user.bl_TermChanged = true;
 		string[] st_Withdraw = { "call LoadingManager.OnClickLoginGuest", "wait 1", "call LoadingManager.OnClickSignOut",
 			"set LoadingManager.tx_SignOutReason.text bored", "call LoadingManager.OnClickSignOutConfirm", "call PopupControl.OnClickAction", "call PopupControl.Close", "wait 1", "screen" };
@@ -142,7 +135,7 @@ public class LoadingJobTests
 	public void J7_PushShowsItsPopupAndOpensItsScreen()
 	{
 		using Game g = new Game();
-		User user = NewPlayer(g, "Lilith");
+		User user = g.NewPlayer("Lilith");
 		lock (g.Server.State) State.Put(user.jo_Data, "it_UserDevilkingRank", 1);
 		string st_Out = g.Run("call LoadingManager.OnClickLoginGuest", "wait 1",
 			"push it_PushSort=1 title=Sale body=Today st_PushSubSort=1 st_PushSubCount=100 dt_PushStartTime= dt_PushFinishTime=", "wait 1", "screen",

@@ -7,7 +7,7 @@ using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
-	public static class Endpoints
+	public static partial class Endpoints
 	{
 		// Posted by the client but not served here (game balance or friend data the stand-in lacks):
 		// a valid envelope with ERROR, which their handlers take without harm.

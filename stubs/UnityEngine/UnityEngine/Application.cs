@@ -20,7 +20,7 @@ namespace UnityEngine
 
 	public sealed class Application
 	{
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static int targetFrameRate { get; set; } = -1;
 
 		// Settings: PLAYER_DATA_DIR, else a folder in the user's home.
