@@ -9,11 +9,14 @@ namespace GameServer
 		{
 			// --urls <url> (as ASP.NET takes it), else ASPNETCORE_URLS, else the client's default.
 			string st_Url = Environment.GetEnvironmentVariable("ASPNETCORE_URLS") ?? "http://127.0.0.1:5080";
+			// --user-template <json>: the data a new user starts with (default NewUser.json).
+			string st_Template = null;
 			for (int i = 0; i + 1 < args.Length; i++)
 			{
 				if (args[i] == "--urls") st_Url = args[i + 1];
+				if (args[i] == "--user-template") st_Template = args[i + 1];
 			}
-			ServerHost serverHost = ServerHost.Start(st_Url.Split(';')[0]);
+			ServerHost serverHost = ServerHost.Start(st_Url.Split(';')[0], st_Template);
 			Console.WriteLine("GameServer listening on " + serverHost.Url);
 			serverHost.WaitForShutdown();
 		}
