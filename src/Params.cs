@@ -39,7 +39,8 @@ public static class Params
 	public enum ComAreaSort { Asia = 0, Europe = 1, Africa = 2, MiddleEast = 3, NorthAmerica = 4, SouthAmerica = 5, Oceania = 6 }
 
 	// 서버 it_GameSort: 0 일반, 1 보스, 3 천족의 회사 (마왕군 이어달리기).
-	public enum GameSort { Normal = 0, Boss = 1, Versus = 2, AngelCom = 3, Angel = 3, Dracula = 4, Single = 5, StageMode = 6 }
+	// 일반 출근(0)은 코드에서 Normal, Dracula, Single, StageMode 로 불리며 모두 보스와 짝지어 비교된다.
+	public enum GameSort { Normal = 0, Dracula = 0, Single = 0, StageMode = 0, Boss = 1, Versus = 2, AngelCom = 3, Angel = 3 }
 
 	public enum RoadSort { Normal = 0, Country = 1 }
 
@@ -158,9 +159,10 @@ public static class Params
 	// 0~1 일반 장애물, 2~4 맨홀 구간 장애물
 	public static readonly string[] st_AngelObstacleList = { "Prefabs/Obstacles/AngelObstacle1", "Prefabs/Obstacles/AngelObstacle2", "Prefabs/Obstacles/AngelManhole1", "Prefabs/Obstacles/AngelManhole2", "Prefabs/Obstacles/AngelManhole3" };
 
+	// 보스 프리팹은 조종 스크립트 이름을 따른다 (Plant 는 TurtleControl 의 거북이)
 	public static string getBossPath(Boss boss)
 	{
-		return "Prefabs/Bosses/" + boss;
+		return "Prefabs/Bosses/" + (boss == Boss.Plant ? "Turtle" : boss.ToString());
 	}
 
 	public static string getBossHPPath(Boss boss)

@@ -26,6 +26,7 @@ namespace GameServer
 			if (jo_Com == null) return new Reply(Codes.NOT_EXISTS, "Com Not Exists");
 			int it_ComChr = r.I("it_ComChr"), it_StageLevel = Math.Max(0, r.I("it_StageLevel", -1)), it_Hard = r.I("it_HardMode");
 			int it_UserChrIdx = it_ComChr == 1 || it_ComChr == 2 ? (int)(jo_Com["it_ComChr" + it_ComChr] ?? -1) : -1;
+			if ((int)jo_Com["it_ComSort"] == -1) return NPCRun(r, it_UserChrIdx, it_Hard);
 			long lg_Money = (long)((long)jo_Com["lg_ComPay"] * (it_Hard == 1 ? 1.5f : 1f));
 			lg_Money = (long)(lg_Money * new[] { 1f, 0.6f, 0.35f, 0.2f }[Math.Min(it_StageLevel, 3)]);
 			long lg_Size = (long)jo_Com["lg_ComCurrentSize"], lg_Max = Math.Max(1, (long)jo_Com["lg_ComMaxSize"]);
@@ -40,14 +41,20 @@ namespace GameServer
 			return reply.Add("it_ComIdx", (int)jo_Com["it_ComIdx"]).Add("it_BonusTime", 10).Add("ja_UserChrBuffCountList", ja_Buff);
 		}
 
-		/// <summary>A run for the story company (devil king below CEO): pay Params.it_NPCMoneyList[rank],
-		/// difficulty by rank as PrepareToWork shows it; the run that fills the EXE bar (promotion) is a boss run.</summary>
-		public static Reply GoToWorkNPC(Req r)
+		/// <summary>A run for the story company (devil king below CEO); the run that fills the EXE bar
+		/// (promotion) is a boss run.</summary>
+		public static Reply GoToWorkNPC(Req r) { return NPCRun(r, -1, 0); }
+
+		/// <summary>The story company (it_ComIdx -1, it_ComSort -1 in the user's company list) pays
+		/// Params.it_NPCMoneyList[rank] (hard ×1.5) at a difficulty by rank, as PrepareToWork shows them.</summary>
+		static Reply NPCRun(Req r, int it_UserChrIdx, int it_Hard)
 		{
 			int it_Rank = (int)State.Num(r.Data, "it_UserDevilkingRank"), it_EXE = (int)State.Num(r.Data, "it_UserDevilkingEXE");
 			int it_Difficulty = it_Rank == 0 ? 0 : new[] { 0, 15, 27, 42, 57, 72 }[Math.Min(Math.Max(it_Rank, 0), 5)] + it_EXE / 100 * 3;
 			bool bl_Boss = it_Rank >= 1 && it_EXE + 100 >= State.Num(r.Data, "it_UserDevilkingMaxEXE");
-			return StartRun(r, -1, -1, it_NPCMoneyList[Math.Min(Math.Max(it_Rank, 0), 5)], it_Difficulty, bl_Boss, it_Rank - 1, 0);
+			long lg_Money = (long)(it_NPCMoneyList[Math.Min(Math.Max(it_Rank, 0), 5)] * (it_Hard == 1 ? 1.5f : 1f));
+			Reply reply = StartRun(r, it_UserChrIdx, -1, lg_Money, it_Difficulty, bl_Boss, it_Rank - 1, it_Hard);
+			return reply.Code != Codes.OK ? reply : reply.Add("it_ComIdx", -1).Add("it_BonusTime", 10).Add("ja_UserChrBuffCountList", new JArray());
 		}
 
 		/// <summary>Fatigue (recovered as the client counts it: 10 per full 6 minutes) above 90 answers LACK;

@@ -169,6 +169,16 @@ namespace UnityEngine.StandIn
 			return typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters;
 		}
 
+		// A placeholder prefab asked for an abstract script type (BossControl) carries, as Unity's prefab
+		// asset would, the concrete script its name names: the subclass "<prefab>Control" or "<prefab>".
+		internal static Type Concrete(GameObject g, Type t)
+		{
+			if (!t.IsAbstract || !typeof(Component).IsAssignableFrom(t)) return t;
+			string st = g.m_Name;
+			while (st.EndsWith("(Clone)")) st = st.Substring(0, st.Length - 7).Trim();
+			return t.Assembly.GetTypes().FirstOrDefault(s => t.IsAssignableFrom(s) && !s.IsAbstract && (s.Name == st + "Control" || s.Name == st)) ?? t;
+		}
+
 		internal static Component AddComponent(GameObject g, Type t)
 		{
 			if (typeof(Transform).IsAssignableFrom(t))

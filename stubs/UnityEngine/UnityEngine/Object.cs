@@ -93,6 +93,7 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			Component c = Peek(type);
+			if (c == null && isPlaceholder) type = Runtime.Concrete(this, type);
 			if (c == null && isPlaceholder && Runtime.CanAdd(type)) c = AddComponent(type);
 			return c;
 		}
@@ -101,7 +102,8 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>()
 		{
 			Component c = Runtime.FindInChildren(this, typeof(T));
-			if (c == null && isPlaceholder && Runtime.CanAdd(typeof(T))) c = AddComponent(typeof(T));
+			Type type = c == null && isPlaceholder ? Runtime.Concrete(this, typeof(T)) : typeof(T);
+			if (c == null && isPlaceholder && Runtime.CanAdd(type)) c = AddComponent(type);
 			return (T)(object)c;
 		}
 
