@@ -12,9 +12,11 @@ namespace GameServer
 {
 	public static partial class Endpoints
 	{
-		// Runs started and not yet posted, by st_SecretKey (one user's runs on that user).
-		static readonly ConditionalWeakTable<User, Dictionary<string, JObject>> ht_RunList = new ConditionalWeakTable<User, Dictionary<string, JObject>>();
+		// Each user's runs started and not yet posted (by st_SecretKey) and the quiz a boss win opened.
+		static readonly ConditionalWeakTable<User, RunBook> ht_RunBook = new ConditionalWeakTable<User, RunBook>();
 		const int it_RunFatigue = 10;       // a run's fatigue (the taxi shows +5; the client allows a run up to 90)
+		const float fl_StartTime = 60f;
+		const int it_MapCount = 5;
 		static readonly int[] it_NPCMoneyList = { 100, 200, 300, 400, 500, 600 };   // Params.it_NPCMoneyList (만)
 
 		#region G. Going to work
@@ -70,18 +72,18 @@ namespace GameServer
 			// bosses of a work run: Params.Boss 0-5 (the Angel ones are the angel company's), in turn
 			int it_BossSort = bl_Boss ? ((it_BossNum % 6) + 6) % 6 : -1;
 			string st_SecretKey = Guid.NewGuid().ToString("N");
-			ht_RunList.GetOrCreateValue(r.user)[st_SecretKey] = JObject.FromObject(new
+			ht_RunBook.GetOrCreateValue(r.user).ht_Run[st_SecretKey] = JObject.FromObject(new
 			{
 				it_ComIdx, it_UserChrIdx, it_GameSort = bl_Boss ? 1 : 0, it_BossSort, lg_Money, it_Difficulty, it_Hard
 			});
 			Reply reply = Copy(new Reply(), r.Data, "it_UserFatigue", "dt_UserFatigueTime")
 				.Add("it_UserChrIdx", it_UserChrIdx).Add("st_SecretKey", st_SecretKey).Add("lg_Money", lg_Money)
 				.Add("it_Difficulty", it_Difficulty).Add("it_GameSort", bl_Boss ? 1 : 0).Add("it_BossSort", it_BossSort)
-				// a run: 60 s, 25 map pieces a stage (StageData's defaults); people gap by the client's MoveStage formula
-				.Add("fl_StartTime", 60f).Add("it_MapCount", 25).Add("fl_PeopleGap", 15f - (it_Difficulty - 1) / 25f)
+				// a run: 60 s, 5 map pieces (100 units) a stage; people gap by the client's MoveStage formula
+				.Add("fl_StartTime", fl_StartTime).Add("it_MapCount", it_MapCount).Add("fl_PeopleGap", 15f - (it_Difficulty - 1) / 25f)
 				.Add("it_ConstructionCount", Math.Min(3, it_Difficulty / 30)).Add("it_CatCount", Math.Min(3, it_Difficulty / 40))
-				// two time machines, the first at 200 units, then every 500; one item box to pick up
-				.Add("it_TimeMachineCount", 2).Add("fl_FirstTimeMachinePosX", 200f).Add("fl_TimeMachineGap", 500f).Add("it_GetItem", 1)
+				// two time machines, the first at 90 units, then every 100; one item box to pick up
+				.Add("it_TimeMachineCount", 2).Add("fl_FirstTimeMachinePosX", 90f).Add("fl_TimeMachineGap", 100f).Add("it_GetItem", 1)
 				.Add("it_UserTimeMachineCount", State.ShopCount(r.Data, it_ShopTimeMachineTicket));
 			JObject jo_Chr = UserChr(r.Data, it_UserChrIdx);
 			if (jo_Chr == null)
@@ -102,7 +104,178 @@ namespace GameServer
 		}
 		#endregion
 
+		#region I. The run scene
+		/// <summary>The result of a run started under st_SecretKey (ERROR for an unknown or used key). Time machine
+		/// tickets used are taken (NOT_EXISTS when none is left). A run with time left (the time given —
+		/// 60 s and 10 s for each time machine picked up, ticket or ad — less fl_Time) is a win: pay times the
+		/// buffs the result screen adds (combo rank ×5 %, the staff's levels, the company booster +100 %),
+		/// the bonus letters' money (pay × it_Bonus %, as the run shows it), 1 % of pay a second left, the
+		/// item boxes picked up, company growth, devil-king EXE (+100; the bar full is a promotion, or fame
+		/// for a CEO), the runner's career, daily mission counts; a boss win opens one quiz.</summary>
+		public static Reply GoToWorkResult_v5(Req r)
+		{
+			RunBook book = ht_RunBook.GetOrCreateValue(r.user);
+			JObject jo_Run, d = r.Data;
+			if (!book.ht_Run.TryGetValue(r.S("st_SecretKey") ?? "", out jo_Run)) return new Reply(Codes.ERROR, "SecretKey Not Exists");
+			book.ht_Run.Remove(r.S("st_SecretKey"));
+			int it_ComIdx = (int)jo_Run["it_ComIdx"];
+			JObject jo_Com = ComList(d).FirstOrDefault(j => (int)j["it_ComIdx"] == it_ComIdx) as JObject;
+			if (jo_Com == null) return new Reply(Codes.NOT_EXISTS, "Com Not Exists");
+			bool bl_Ticket = r.S("it_UserTimeMachineUse") == "1";
+			int it_Ticket = State.ShopCount(d, it_ShopTimeMachineTicket);
+			if (bl_Ticket && it_Ticket <= 0) return new Reply(Codes.NOT_EXISTS, "TimeMachineTicket Not Exists");
+			if (bl_Ticket) State.SetShopCount(d, it_ShopTimeMachineTicket, --it_Ticket);
+			float fl_Given = fl_StartTime + 10 * (r.I("it_TimeMachineCount") + (bl_Ticket ? 1 : 0) + (r.S("it_ADTimeMachineUse") == "1" ? 1 : 0));
+			float fl_LeftTime = Math.Max(0f, fl_Given - r.F("fl_Time"));
+			Reply reply = new Reply().Add("it_ComIdx", it_ComIdx).Add("it_UserTimeMachineCount", it_Ticket);
+			if (fl_LeftTime < 0.01f) return reply.Add("it_Result", 0);
+
+			int it_Hard = (int)jo_Run["it_Hard"], it_UserChrIdx = (int)jo_Run["it_UserChrIdx"], it_Combo = r.I("it_ComboCount");
+			long lg_Money = (long)jo_Run["lg_Money"];
+			bool bl_Own = (int)jo_Com["it_ComSort"] != -1;
+			// the combo rank as the result screen counts it from the gauge (steps 5, 10, 15 …), D 0 … SS 5
+			int it_ComboRank = 0;
+			for (float fl_Sum = 0; fl_Sum + (it_ComboRank + 1) * 5 <= r.F("fl_ComboGage") && it_ComboRank < 5; it_ComboRank++, fl_Sum += it_ComboRank * 5) { }
+			float fl_Buff = it_ComboRank * 5;
+			reply.Add("it_Result", 1).Add("fl_ComboBoost", (float)fl_Buff).Add("it_RuleTheWorldBuff", 0).Add("it_EventBuff", 0);
+			if (it_ComIdx != -1)
+			{
+				int it_LevelSum = new[] { "it_ComChr1", "it_ComChr2" }.Select(k => UserChr(d, (int)(jo_Com[k] ?? -1))).Where(j => j != null).Sum(j => (int)(j["it_UserChrLevel"] ?? 0));
+				bool bl_Boost = State.Date(jo_Com, "dt_ComBoostTime").AddMinutes(30) >= DateTime.UtcNow;
+				fl_Buff += it_LevelSum + (bl_Boost ? 100 : 0);
+				reply.Add("it_ComChrLevelSum", it_LevelSum).Add("it_ComChrBuff", 0).Add("it_CooperationFame", 0).Add("it_CooperationBoost", 0).Add("it_ComBoost", bl_Boost ? 1 : 0);
+			}
+			long lg_Bonus = lg_Money * r.I("it_Bonus") / 100, lg_LeftTimeMoney = (long)(lg_Money * fl_LeftTime / 100f);
+			State.AddNum(d, "lg_UserMoney", (long)(lg_Money * (1 + fl_Buff * 0.01f)) + lg_Bonus + lg_LeftTimeMoney);
+
+			// company growth: 10 points (15 hard) of its size, times the buffs; the story company does not grow
+			int it_AddComExe = it_Hard == 1 ? 15 : 10;
+			long lg_Max = Math.Max(1, (long)jo_Com["lg_ComMaxSize"]);
+			if (bl_Own) jo_Com["lg_ComCurrentSize"] = Math.Min(lg_Max, (long)jo_Com["lg_ComCurrentSize"] + (long)(it_AddComExe * (100 + fl_Buff) / 100));
+			jo_Com["it_ComPlayCount"] = (int)(jo_Com["it_ComPlayCount"] ?? 0) + 1;
+
+			// items picked up (at most the run's one box): skin piece, PVE ticket or devil gold (box codes 0-2)
+			JArray ja_Item = new JArray();
+			for (int i = 0; i < Math.Min(1, r.I("it_GetItemCount")); i++)
+			{
+				int it_Code = new Random().Next(3);
+				Grant(r, new[] { 2, 3, 1 }[it_Code], 1);
+				ja_Item.Add(it_Code);
+			}
+
+			reply.Add("it_UserGoToWorkHard", it_Hard).Add("it_AddComExe", it_AddComExe).Add("fl_LeftTime", fl_LeftTime).Add("lg_ComMoney", lg_Money)
+				.Add("lg_UserBonusMoney", lg_Bonus).Add("fl_ComGrow", bl_Own ? it_AddComExe / (float)lg_Max : 0f).Add("lg_LeftTimeMoney", lg_LeftTimeMoney)
+				.Add("ja_UserGetItemList", ja_Item).Add("it_AddUserDevilkingEXE", 100).Add("it_DevilkingMaxEXE", State.Num(d, "it_UserDevilkingMaxEXE"));
+			Promote(r, reply);
+			if (!bl_Own && State.Num(d, "it_UserDevilkingRank") == -1) jo_Com.Remove();    // a CEO leaves the story company
+
+			State.AddNum(d, "it_UserDailyMissionRun", 1);
+			State.Put(d, "it_UserDailyMissionCombo", Math.Max(State.Num(d, "it_UserDailyMissionCombo"), it_Combo));
+			if ((int)jo_Run["it_BossSort"] == 5) State.AddNum(d, "it_UserDomperignonCount", 1);
+			State.AddNum(d, "it_UserComRunCount", 1);
+			JArray ja_Buff = new JArray();
+			JObject jo_Chr = UserChr(d, it_UserChrIdx);
+			if (jo_Chr != null)
+			{
+				Career(jo_Chr, it_AddComExe * 10);
+				ja_Buff.Add(new JObject(new JProperty("it_UserChrIdx", it_UserChrIdx), new JProperty("it_UserChrBuffCount", jo_Chr["it_UserChrBuffCount"] ?? 0)));
+				reply.Add("it_UserChrRunCount", jo_Chr["it_UserChrRunCount"]).Add("it_UserChrLevel", jo_Chr["it_UserChrLevel"])
+					.Add("it_UserChrExe", jo_Chr["it_UserChrExe"]).Add("dt_UserChrRefreshTime", jo_Chr["dt_UserChrRefreshTime"]);
+			}
+			if (State.Num(d, "it_UserTutorialWatch") == 1)
+			{
+				State.Put(d, "it_UserTutorialWatch", 2);
+				reply.Add("it_UserTutorialWatch", 2);
+			}
+			if ((int)jo_Run["it_GameSort"] == 1) book.bl_Quiz = true;
+			return Copy(reply, d, "it_UserDailyMissionRun", "it_UserDailyMissionCombo", "it_UserDomperignonCount", "lg_UserMoney", "it_UserSkinPiece",
+					"it_UserPVETicket", "it_UserDevilGold", "it_UserAngelEvidence", "it_UserDevilkingEXE", "it_UserComRunCount")
+				.Add("ja_UserChrBuffCountList", ja_Buff).Add("lg_ComCurrentSize", jo_Com["lg_ComCurrentSize"]).Add("lg_ComPay", jo_Com["lg_ComPay"])
+				.Add("it_ComPlayCount", jo_Com["it_ComPlayCount"]).Add("it_UserChrIdx", it_UserChrIdx);
+		}
+
+		/// <summary>The quiz a boss win opens, answered right (DialogControl posts only a right answer): a shop
+		/// item of sorts 0-3 or money (sort 4: the pay of the story company's rank), once. ALREADY for a quiz
+		/// answered before, NOT_EXISTS when no boss win left one open.</summary>
+		public static Reply QuizAnswer(Req r)
+		{
+			RunBook book = ht_RunBook.GetOrCreateValue(r.user);
+			if (book.hs_QuizAnswered.Contains(r.I("it_QuizIdx"))) return new Reply(Codes.ALREADY, "Quiz Already");
+			if (!book.bl_Quiz) return new Reply(Codes.NOT_EXISTS, "Quiz Not Exists");
+			book.bl_Quiz = false;
+			book.hs_QuizAnswered.Add(r.I("it_QuizIdx"));
+			int it_Sort = new Random().Next(5), it_Count = 0;
+			// reward sorts 0-3: Reinforce, MemoryInitialize, ComBoost, FatigueRecovery (Params.ShopSort 1, 2, 4, 0)
+			if (it_Sort < 4) Grant(r, 10 + new[] { 1, 2, 4, 0 }[it_Sort], 1);
+			else Grant(r, 0, it_Count = it_NPCMoneyList[Math.Min(Math.Max((int)State.Num(r.Data, "it_UserDevilkingRank"), 0), 5)]);
+			long lg_Quiz = State.AddNum(r.Data, "it_UserQuizCount", 1);
+			return new Reply().Add("it_QuizRewardSort", it_Sort).Add("it_QuizRewardCount", it_Count).Add("it_UserQuizCount", lg_Quiz);
+		}
+		#endregion
+
 		#region run helpers
+		class RunBook
+		{
+			public Dictionary<string, JObject> ht_Run = new Dictionary<string, JObject>();
+			public bool bl_Quiz;
+			public HashSet<int> hs_QuizAnswered = new HashSet<int>();
+		}
+
+		// EXE needed for the next rank (ranks 0-5; the story's dialogs sit at these EXE steps); a CEO's fame step
+		static readonly int[] it_MaxEXEList = { 100, 300, 800, 700, 500, 900 };
+		const int it_FameEXE = 1000, it_LevelUpDevilGold = 10;
+
+		/// <summary>+100 EXE; a full bar makes the next rank (5 → CEO, -1) with +5 speed, acceleration and mana
+		/// and +1 avoid, or, for a CEO, one more fame; either gives devil gold.</summary>
+		static void Promote(Req r, Reply reply)
+		{
+			JObject d = r.Data;
+			int it_Rank = (int)State.Num(d, "it_UserDevilkingRank"), it_Max = (int)State.Num(d, "it_UserDevilkingMaxEXE");
+			long lg_EXE = State.AddNum(d, "it_UserDevilkingEXE", 100);
+			reply.Add("it_UserDevilkingLevelUp", lg_EXE >= it_Max ? 1 : 0);
+			if (lg_EXE < it_Max) return;
+			State.AddNum(d, "it_UserDevilGold", it_LevelUpDevilGold);
+			if (it_Rank == -1)
+			{
+				State.Put(d, "it_UserDevilkingEXE", lg_EXE - it_Max);
+				State.AddNum(d, "it_UserDevilkingFame", 1);
+				State.Put(d, "it_UserDevilkingMaxEXE", it_FameEXE);
+				Copy(reply, d, "it_UserDevilkingFame", "it_UserDevilkingMaxEXE");
+			}
+			else
+			{
+				it_Rank = it_Rank >= 5 ? -1 : it_Rank + 1;
+				State.Put(d, "it_UserDevilkingRank", it_Rank);
+				State.Put(d, "it_UserDevilkingEXE", 0);
+				State.Put(d, "it_UserDevilkingMaxEXE", it_Rank == -1 ? it_FameEXE : it_MaxEXEList[it_Rank]);
+				foreach (string st in new[] { "MaxSpeed", "Accel", "Mana" }) State.AddNum(d, "it_UserDevilking" + st, 5);
+				State.AddNum(d, "it_UserDevilkingAvoid", 1);
+				Copy(reply, d, "it_UserDevilkingRank", "it_UserDevilkingMaxEXE", "it_UserDevilkingMaxSpeed", "it_UserDevilkingAccel", "it_UserDevilkingMana", "it_UserDevilkingAvoid");
+			}
+			Copy(reply, d, "it_UserDevilkingEXE").Add("it_LevelUpDevilGold", it_LevelUpDevilGold);
+		}
+
+		/// <summary>A character's career: EXE fades 100 per 3 hours since dt_UserChrRefreshTime (down a level, not
+		/// below levels 1, 4, 8), as the result screen counts it; then the run's EXE, a level each level × 400.</summary>
+		static void Career(JObject jo_Chr, int it_AddExe)
+		{
+			int it_Level = (int)(jo_Chr["it_UserChrLevel"] ?? 1);
+			int it_Exe = (int)(jo_Chr["it_UserChrExe"] ?? 0) - (int)((DateTime.UtcNow - State.Date(jo_Chr, "dt_UserChrRefreshTime")).TotalMilliseconds / 10800000) * 100;
+			if (it_Exe < 0 && (it_Level == 1 || it_Level == 4 || it_Level == 8)) it_Exe = 0;
+			while (it_Exe < 0)
+			{
+				it_Level--;
+				it_Exe += it_Level * 400;
+				if (it_Exe < 0 && (it_Level == 1 || it_Level == 4 || it_Level == 8)) it_Exe = 0;
+			}
+			it_Exe += it_AddExe;
+			while (it_Exe >= it_Level * 400) it_Exe -= it_Level++ * 400;
+			jo_Chr["it_UserChrLevel"] = it_Level;
+			jo_Chr["it_UserChrExe"] = it_Exe;
+			jo_Chr["it_UserChrRunCount"] = (int)(jo_Chr["it_UserChrRunCount"] ?? 0) + 1;
+			jo_Chr["dt_UserChrRefreshTime"] = State.Now();
+		}
+
 		const int it_ShopTimeMachineTicket = 3;    // Params.ShopSort.TimeMachineTicket
 
 		static JArray ComList(JObject jo_Data)

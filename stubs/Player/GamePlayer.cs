@@ -37,6 +37,7 @@ public class GamePlayer
 		Runtime.Reset();
 		Runtime.Out = tw;
 		Runtime.SceneFactory = BuildScene;
+		RunPrefabs.Fill();
 		bl_Quit = false;
 		SceneManager.LoadScene("Loading");
 		Frames(3);

@@ -179,6 +179,14 @@ namespace UnityEngine.StandIn
 			return t.Assembly.GetTypes().FirstOrDefault(s => t.IsAssignableFrom(s) && !s.IsAbstract && (s.Name == st + "Control" || s.Name == st)) ?? t;
 		}
 
+		// A prefab whose scripts are known (the player's prefab table) carries these and, asked for
+		// another of the game's scripts, answers null as Unity does; engine components still grow.
+		public static void Carries(GameObject g, params Type[] scripts)
+		{
+			foreach (Type t in scripts) if (g.Peek(t) == null) AddComponent(g, t);
+			g.scriptsKnown = true;
+		}
+
 		internal static Component AddComponent(GameObject g, Type t)
 		{
 			if (typeof(Transform).IsAssignableFrom(t))
@@ -381,7 +389,7 @@ namespace UnityEngine.StandIn
 
 		static GameObject CopyTree(GameObject s, Dictionary<object, object> map, List<Component> sources)
 		{
-			GameObject g = new GameObject(s.m_Name, s.isPlaceholder) { m_Active = s.m_Active, isPanel = s.isPanel, tag = s.tag };
+			GameObject g = new GameObject(s.m_Name, s.isPlaceholder) { m_Active = s.m_Active, isPanel = s.isPanel, tag = s.tag, scriptsKnown = s.scriptsKnown };
 			map[s] = g;
 			foreach (Component c in s.comps)
 			{

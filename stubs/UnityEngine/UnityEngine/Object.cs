@@ -41,7 +41,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> comps = new List<Component>();
 		internal Transform tf;
-		internal bool m_Active = true, isPlaceholder, isAsset, dontDestroy, isPanel;
+		internal bool m_Active = true, isPlaceholder, isAsset, dontDestroy, isPanel, scriptsKnown;
 		string m_Tag = "Untagged";
 
 		public GameObject()
@@ -94,7 +94,7 @@ namespace UnityEngine
 		{
 			Component c = Peek(type);
 			if (c == null && isPlaceholder) type = Runtime.Concrete(this, type);
-			if (c == null && isPlaceholder && Runtime.CanAdd(type)) c = AddComponent(type);
+			if (c == null && isPlaceholder && Runtime.CanAdd(type) && !(scriptsKnown && type.Assembly != typeof(Object).Assembly)) c = AddComponent(type);
 			return c;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
