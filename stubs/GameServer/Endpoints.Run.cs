@@ -15,8 +15,9 @@ namespace GameServer
 		// Each user's runs started and not yet posted (by st_SecretKey) and the quiz a boss win opened.
 		static readonly ConditionalWeakTable<User, RunBook> ht_RunBook = new ConditionalWeakTable<User, RunBook>();
 		const int it_RunFatigue = 10;       // a run's fatigue (the taxi shows +5; the client allows a run up to 90)
-		const float fl_StartTime = 60f;
-		const int it_MapCount = 5;
+		// a run: 80 s for three stages of 4 map pieces (80 units; a new devil king runs about 4 units a second)
+		const float fl_StartTime = 80f;
+		const int it_MapCount = 4;
 		static readonly int[] it_NPCMoneyList = { 100, 200, 300, 400, 500, 600 };   // Params.it_NPCMoneyList (만)
 
 		#region G. Going to work
@@ -79,11 +80,11 @@ namespace GameServer
 			Reply reply = Copy(new Reply(), r.Data, "it_UserFatigue", "dt_UserFatigueTime")
 				.Add("it_UserChrIdx", it_UserChrIdx).Add("st_SecretKey", st_SecretKey).Add("lg_Money", lg_Money)
 				.Add("it_Difficulty", it_Difficulty).Add("it_GameSort", bl_Boss ? 1 : 0).Add("it_BossSort", it_BossSort)
-				// a run: 60 s, 5 map pieces (100 units) a stage; people gap by the client's MoveStage formula
+				// people gap by the client's MoveStage formula
 				.Add("fl_StartTime", fl_StartTime).Add("it_MapCount", it_MapCount).Add("fl_PeopleGap", 15f - (it_Difficulty - 1) / 25f)
 				.Add("it_ConstructionCount", Math.Min(3, it_Difficulty / 30)).Add("it_CatCount", Math.Min(3, it_Difficulty / 40))
-				// two time machines, the first at 90 units, then every 100; one item box to pick up
-				.Add("it_TimeMachineCount", 2).Add("fl_FirstTimeMachinePosX", 90f).Add("fl_TimeMachineGap", 100f).Add("it_GetItem", 1)
+				// two time machines, the first at 70 units, then 80 on; one item box to pick up
+				.Add("it_TimeMachineCount", 2).Add("fl_FirstTimeMachinePosX", 70f).Add("fl_TimeMachineGap", 80f).Add("it_GetItem", 1)
 				.Add("it_UserTimeMachineCount", State.ShopCount(r.Data, it_ShopTimeMachineTicket));
 			JObject jo_Chr = UserChr(r.Data, it_UserChrIdx);
 			if (jo_Chr == null)
@@ -107,7 +108,7 @@ namespace GameServer
 		#region I. The run scene
 		/// <summary>The result of a run started under st_SecretKey (ERROR for an unknown or used key). Time machine
 		/// tickets used are taken (NOT_EXISTS when none is left). A run with time left (the time given —
-		/// 60 s and 10 s for each time machine picked up, ticket or ad — less fl_Time) is a win: pay times the
+		/// 80 s and 10 s for each time machine picked up, ticket or ad — less fl_Time) is a win: pay times the
 		/// buffs the result screen adds (combo rank ×5 %, the staff's levels, the company booster +100 %),
 		/// the bonus letters' money (pay × it_Bonus %, as the run shows it), 1 % of pay a second left, the
 		/// item boxes picked up, company growth, devil-king EXE (+100; the bar full is a promotion, or fame

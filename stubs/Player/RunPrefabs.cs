@@ -48,12 +48,8 @@ static class RunPrefabs
 
 	static void Meet(GameObject g, string st_Tag, bool bl_Child)
 	{
-		GameObject c = g;
-		if (bl_Child)
-		{
-			c = new GameObject { name = "Collider" };
-			c.transform.SetParent(g.transform);
-		}
+		// the first child (the prefab's picture, as the code's GetChild(0) has it) carries the collider
+		GameObject c = bl_Child ? g.transform.GetChild(0).gameObject : g;
 		c.tag = st_Tag;
 		c.AddComponent<BoxCollider>();
 	}
