@@ -45,6 +45,7 @@ public class GamePlayer
 
 	void BuildScene(string st_Name)
 	{
+		RunPrefabs.SceneRoots(st_Name);
 		GameObject go_UI = Runtime.MakePlaceholder("UI");
 		go_UI.AddComponent<Canvas>();
 		go_UI.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);

@@ -46,6 +46,12 @@ static class RunPrefabs
 		Runtime.Carries(go_Cat, typeof(CatControl));
 	}
 
+	// Scene objects the run's scripts find by name: the bosses' projectiles go under "Projectiles".
+	public static void SceneRoots(string st_Scene)
+	{
+		if (st_Scene == "GoToWork") Runtime.MakePlaceholder("Projectiles");
+	}
+
 	static void Meet(GameObject g, string st_Tag, bool bl_Child)
 	{
 		// the first child (the prefab's picture, as the code's GetChild(0) has it) carries the collider
