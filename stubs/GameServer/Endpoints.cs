@@ -62,7 +62,10 @@ namespace GameServer
 		public static Reply Loading_v3(Req r)
 		{
 			if (r.user.Name == "") return new Reply(Codes.NOT_EXISTS, "DevilkingName Not Exists");
-			return new Reply { Data = (JObject)r.Data.DeepClone() };
+			bool bl_Attend = Attend(r);
+			Reply reply = new Reply { Data = (JObject)r.Data.DeepClone() };
+			if (!bl_Attend) reply.Data.Remove("it_UserAttendanceIdx");
+			return reply;
 		}
 
 		public static Reply DuplicateCheck(Req r)
@@ -184,9 +187,14 @@ namespace GameServer
 
 		public static Reply CouponUse(Req r)
 		{
-			JObject jo_Coupon;
-			if (!r.state.ht_Coupon.TryGetValue(r.S("st_CouponNum") ?? "", out jo_Coupon)) return new Reply(Codes.NOT_EXISTS, "Coupon Not Exists");
-			if (!r.user.hs_UsedCoupon.Add(r.S("st_CouponNum"))) return new Reply(Codes.ALREADY, "Coupon Already");
+			JObject jo_Coupon, jo_Used;
+			string st_CouponNum = r.S("st_CouponNum") ?? "", st_Kind;
+			if (!r.state.ht_Coupon.TryGetValue(st_CouponNum, out jo_Coupon)) return new Reply(Codes.NOT_EXISTS, "Coupon Not Exists");
+			if (r.user.hs_UsedCoupon.Contains(st_CouponNum)) return new Reply(Codes.ALREADY, "Coupon Already");
+			// one coupon of a kind (st_CouponKind) per user
+			if ((st_Kind = (string)jo_Coupon["st_CouponKind"]) != null && r.user.hs_UsedCoupon.Any(c => r.state.ht_Coupon.TryGetValue(c, out jo_Used)
+				&& (string)jo_Used["st_CouponKind"] == st_Kind)) return new Reply(Codes.DUPLICATED, "Coupon Kind Duplicated");
+			r.user.hs_UsedCoupon.Add(st_CouponNum);
 			GrantList(r, (string)jo_Coupon["st_EventSubSort"], (string)jo_Coupon["st_EventSubCount"]);
 			Reply reply = Copy(new Reply(), r.Data, "lg_UserMoney", "it_UserDevilGold", "it_UserPVETicket", "it_UserReinforceProtect",
 				"it_UserAngelEvidence", "it_UserSkinPiece", "dt_UserADFreeFinishTime", "ja_UserMaterialList", "ja_WeaponList", "ja_UserShopList");

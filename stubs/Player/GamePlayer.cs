@@ -22,6 +22,12 @@ public class GamePlayer
 		{ "PrepareToAngelCom", "PrepareToAngelComManager" }, { "GoToWork", "GoToWorkManager" }, { "Profile", "ProfileManager" },
 		{ "RuleTheWorld", "RuleTheWorldManager" }, { "Friend", "FriendMainControl" }
 	};
+	// Scripts that a prefab or a scene's panel carries in Unity's files and no code adds itself:
+	// prefab path or "<scene>:<manager's field>" → the game's script.
+	static readonly Dictionary<string, string> dt_Carried = new Dictionary<string, string>
+	{
+		{ "Prefabs/UIs/BackKey", "BackKeyControl" }, { "Main2:go_Setup", "SetupControl" }
+	};
 	static readonly Assembly game = Assembly.Load("Assembly-CSharp");
 
 	readonly TextWriter tw;
@@ -38,6 +44,8 @@ public class GamePlayer
 		Runtime.Out = tw;
 		Runtime.SceneFactory = BuildScene;
 		bl_Quit = false;
+		foreach (KeyValuePair<string, string> kv in dt_Carried.Where(kv => !kv.Key.Contains(':')))
+			((GameObject)Resources.Load(kv.Key)).AddComponent(game.GetType(kv.Value));
 		SceneManager.LoadScene("Loading");
 		Frames(3);
 	}
@@ -53,7 +61,9 @@ public class GamePlayer
 		string st_Manager;
 		Type t = dt_Scenes.TryGetValue(st_Name, out st_Manager) ? game.GetType(st_Manager) : null;
 		if (t == null) { tw.WriteLine("[error] scene " + st_Name + " has no manager script"); return; }
-		Runtime.MakePlaceholder(st_Manager).AddComponent(t);
+		Component c_Manager = Runtime.MakePlaceholder(st_Manager).AddComponent(t);
+		foreach (KeyValuePair<string, string> kv in dt_Carried.Where(kv => kv.Key.StartsWith(st_Name + ":")))
+			((GameObject)t.GetField(kv.Key.Substring(st_Name.Length + 1)).GetValue(c_Manager)).AddComponent(game.GetType(kv.Value));
 	}
 
 	void Frames(int n)
