@@ -22,11 +22,13 @@ public class GamePlayer
 		{ "PrepareToAngelCom", "PrepareToAngelComManager" }, { "GoToWork", "GoToWorkManager" }, { "Profile", "ProfileManager" },
 		{ "RuleTheWorld", "RuleTheWorldManager" }, { "Friend", "FriendMainControl" }
 	};
-	// Scripts that a prefab or a scene's panel carries in Unity's files and no code adds itself:
-	// prefab path or "<scene>:<manager's field>" → the game's script.
+	// Scripts that a prefab or a scene's object carries in Unity's files and no code adds itself:
+	// prefab path, or "<scene>:<manager's field>[/<child index>…]" → the game's script. (Story entry 0
+	// is the intro replay, StoryItemControl's default values.)
 	static readonly Dictionary<string, string> dt_Carried = new Dictionary<string, string>
 	{
-		{ "Prefabs/UIs/BackKey", "BackKeyControl" }, { "Main2:go_Setup", "SetupControl" }
+		{ "Prefabs/UIs/BackKey", "BackKeyControl" }, { "Prefabs/UIs/Attendance", "AttendanceControl" },
+		{ "Main2:go_Setup", "SetupControl" }, { "Main2:go_Story/0/2/0/0/0", "StoryItemControl" }
 	};
 	static readonly Assembly game = Assembly.Load("Assembly-CSharp");
 
@@ -63,7 +65,12 @@ public class GamePlayer
 		if (t == null) { tw.WriteLine("[error] scene " + st_Name + " has no manager script"); return; }
 		Component c_Manager = Runtime.MakePlaceholder(st_Manager).AddComponent(t);
 		foreach (KeyValuePair<string, string> kv in dt_Carried.Where(kv => kv.Key.StartsWith(st_Name + ":")))
-			((GameObject)t.GetField(kv.Key.Substring(st_Name.Length + 1)).GetValue(c_Manager)).AddComponent(game.GetType(kv.Value));
+		{
+			string[] st_Path = kv.Key.Substring(st_Name.Length + 1).Split('/');
+			Transform tf = ((GameObject)t.GetField(st_Path[0]).GetValue(c_Manager)).transform;
+			foreach (string st_Child in st_Path.Skip(1)) tf = tf.GetChild(int.Parse(st_Child));
+			tf.gameObject.AddComponent(game.GetType(kv.Value));
+		}
 	}
 
 	void Frames(int n)
