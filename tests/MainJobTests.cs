@@ -97,18 +97,22 @@ public class MainJobTests
 	{
 		using Game g = new Game();
 		User user = g.NewPlayer("Amon");
-		Put(g, user, "ja_EventList", new[] { Mail(0, "Notice", "", ""), Mail(1, "Gift", "0,1,10", "300,7,2") });
+		Put(g, user, "ja_EventList", new[] { Mail(0, "Notice", "", ""), Mail(1, "Gift", "0,1,10", "300,7,2"), Mail(1, "Pass", "13", "7") });
 		string st_Out = g.Run(Then(Login, "call MainManager.OnClickEvent", "call MainManager.OnClickEventRefesh", "wait 1", "screen",
-			"call MainManager.OnClickEventItemReceive", "wait 1", "screen"));
+			"call MainManager.OnClickEventItemReceive", "wait 1", "screen", Ok, "screen"));
 		string[] st_Screens = st_Out.Split("scene: Main2");
 		Assert.Contains("EventItem(Clone)/tx_Title = \"[아이템] Gift\"", st_Screens[1]);
 		Assert.Contains("EventSubItem(Clone)/Child0 = \"재산\\n300만\"", st_Screens[1]);
-		Assert.Contains(Popup("아이템을 모두 받았습니다!"), st_Screens[2]);
-		Assert.Contains("MainManager/tx_Money = \"300만\"", st_Screens[2]);
-		Assert.Contains("MainManager/tx_DevilGold = \"x 7\"", st_Screens[2]);
-		Assert.Contains("MainManager/tx_FatigueRecovery = \"x 2\"", st_Screens[2]);
-		Assert.DoesNotContain("[아이템] Gift", st_Screens[2]);
+		// The ad-free pass is taken only once the player confirms.
+		Assert.Contains(Popup("광고 프리패스는 수령하면\r\n바로 적용됩니다!\r\n수령하시겠습니까?"), st_Screens[2]);
+		Assert.Contains("MainManager/tx_Money = \"0만\"", st_Screens[2]);
+		Assert.Contains(Popup("아이템을 모두 받았습니다!"), st_Screens[3]);
+		Assert.Contains("MainManager/tx_Money = \"300만\"", st_Screens[3]);
+		Assert.Contains("MainManager/tx_DevilGold = \"x 7\"", st_Screens[3]);
+		Assert.Contains("MainManager/tx_FatigueRecovery = \"x 2\"", st_Screens[3]);
+		Assert.DoesNotContain("[아이템] Gift", st_Screens[3]);
 		Assert.Equal("Notice", (string)((JArray)State.Get(user.jo_Data, "ja_EventList")).Single()["st_EventTitle"]);
+		Assert.True(State.Date(user.jo_Data, "dt_UserADFreeFinishTime") > DateTime.UtcNow.AddDays(6));
 	}
 
 	[Fact]
