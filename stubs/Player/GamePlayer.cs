@@ -96,14 +96,25 @@ public class GamePlayer
 
 	static string[] Split(string s) { return s.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries); }
 
-	// The active component of a game (or engine) script type.
+	// The active component of a game (or engine) script type; "Type[n]" is the n-th active one in
+	// hierarchy order (0 first), as a tap on one row of a list.
 	static Component Target(string st_Type)
 	{
+		int n = -1, k = st_Type.IndexOf('[');
+		if (k > 0) { n = int.Parse(st_Type.Substring(k + 1).TrimEnd(']'), CultureInfo.InvariantCulture); st_Type = st_Type.Substring(0, k); }
 		Type t = game.GetType(st_Type) ?? typeof(GameObject).Assembly.GetTypes().FirstOrDefault(x => x.Name == st_Type);
 		if (t == null) throw new Exception("no type " + st_Type);
-		Component c = UnityEngine.Object.FindObjectOfType(t) as Component;
-		if (c == null) throw new Exception("no active " + st_Type);
+		Component c = n < 0 ? UnityEngine.Object.FindObjectOfType(t) as Component
+			: Runtime.Roots.SelectMany(g => Shown(g.transform)).Select(g => Runtime.Peek(g, t)).Where(x => x != null).ElementAtOrDefault(n);
+		if (c == null) throw new Exception("no active " + st_Type + (n < 0 ? "" : "[" + n + "]"));
 		return c;
+	}
+
+	static IEnumerable<GameObject> Shown(Transform t)
+	{
+		if (!t.gameObject.activeSelf) yield break;
+		yield return t.gameObject;
+		for (int i = 0; i < t.childCount; i++) foreach (GameObject g in Shown(t.GetChild(i))) yield return g;
 	}
 
 	void Call(string st_Rest)
