@@ -246,8 +246,12 @@ namespace GameServer
 					.Add("it_ShopBuySort", it_Sort).Add("it_AllShop", lg_Unit * it_Count);
 			}
 			long lg_Asset = State.AddNum(r.Data, st_Key, -lg_Unit * it_Count);
+			// The ad-free pass applies at once (the shop row shows its end time): 7 days a pass, as the packages list it.
+			if (it_ShopIdx == r.state.it_ShopADFreePass) Grant(r, 13, 7L * it_Count);
 			State.SetShopCount(r.Data, it_ShopIdx, State.ShopCount(r.Data, it_ShopIdx) + it_Count);
-			return new Reply().Add("it_ShopBuySort", it_Sort).Add("lg_UserAsset", lg_Asset).Add("it_ShopIdx", it_ShopIdx).Add("it_ShopCount", it_Count);
+			Reply reply = new Reply().Add("it_ShopBuySort", it_Sort).Add("lg_UserAsset", lg_Asset).Add("it_ShopIdx", it_ShopIdx).Add("it_ShopCount", it_Count);
+			if (it_ShopIdx == r.state.it_ShopADFreePass) Copy(reply, r.Data, "dt_UserADFreeFinishTime");
+			return reply;
 		}
 
 		/// <summary>NOT_EXISTS (not bought yet) lets the client start the store purchase.</summary>

@@ -120,7 +120,7 @@ public class GamePlayer
 	void Call(string st_Rest)
 	{
 		string[] st_Args = Split(st_Rest);
-		int i = st_Args[0].IndexOf('.');
+		int i = st_Args[0].LastIndexOf('.'); // the type may carry its namespace
 		if (i < 0) throw new Exception("expected <Type>.<Method>");
 		string st_Method = st_Args[0].Substring(i + 1);
 		Component c = Target(st_Args[0].Substring(0, i));
