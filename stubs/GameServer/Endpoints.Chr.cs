@@ -116,7 +116,7 @@ namespace GameServer
 			JObject jo_Skin = ja_Table == null ? null : ja_Table.FirstOrDefault(j => (int)j["it_ShopIdx"] == it_ShopIdx) as JObject;
 			int it_Price = jo_Skin == null ? -1 : (int)jo_Skin[bl_Gold ? "it_ShopDevilGold" : "it_ShopMoney"];
 			DateTime dt_Now = DateTime.UtcNow;
-			if (it_Price < 0 || (jo_Skin["dt_ShopBuyStart"].Type != JTokenType.Null
+			if (it_Price < 0 || (jo_Skin.Value<string>("dt_ShopBuyStart") != null
 				&& (State.Date(jo_Skin, "dt_ShopBuyStart") > dt_Now || State.Date(jo_Skin, "dt_ShopBuyFinish") < dt_Now)))
 			{
 				return new Reply(Codes.FAIL, "SkinBuy Not Now");
