@@ -331,8 +331,10 @@ public static class Params
 
 	static readonly string[] st_ChrNameList = { "뮬랑", "양동기", "콕스", "길리안", "돔페리뇽", "드래곤", "아스마다", "진선우" };
 
+	// -1 는 마왕 (마왕 스킨 10xx 의 캐릭터 번호, it_UserChrMain -1 과 같다).
 	public static string getChrName(ChrSort chrSort)
 	{
+		if ((int)chrSort == -1) return Language.getWord(Language.Scene.Chr, "마왕");
 		return Language.getWord(Language.Scene.Chr, st_ChrNameList[(int)chrSort]);
 	}
 

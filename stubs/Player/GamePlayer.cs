@@ -20,7 +20,7 @@ public class GamePlayer
 		{ "Loading", "LoadingManager" }, { "Intro", "IntroManager" }, { "Main2", "MainManager" }, { "Chr2", "ChrManager" },
 		{ "ComEdit", "ComEditManager" }, { "PrepareToWork", "PrepareToWorkManager" }, { "PrepareToPVE", "PrepareToPVEManager" },
 		{ "PrepareToAngelCom", "PrepareToAngelComManager" }, { "GoToWork", "GoToWorkManager" }, { "Profile", "ProfileManager" },
-		{ "RuleTheWorld", "RuleTheWorldManager" }, { "Friend", "FriendMainControl" }
+		{ "RuleTheWorld", "RuleTheWorldManager" }, { "Friend", "FriendManager" }
 	};
 	static readonly Assembly game = Assembly.Load("Assembly-CSharp");
 

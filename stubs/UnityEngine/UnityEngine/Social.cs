@@ -32,9 +32,14 @@ namespace UnityEngine
 			Runtime.Enqueue(() => { if (callback != null) callback(bl_Ok); });
 		}
 
+		// The achievements set up for the game on the Play Games console (the ids Params.st_AchieveGoogleList
+		// gives): LoadAchievements lists each with the player's progress, or none when no one is signed in.
+		static readonly string[] st_GameAchievementList = Enumerable.Range(0, 57).Select(i => "achievement_" + i).ToArray();
+
 		public static void LoadAchievements(Action<IAchievement[]> callback)
 		{
-			IAchievement[] list = dt_Achievements.Values.ToArray();
+			IAchievement[] list = !user.authenticated ? new IAchievement[0] : st_GameAchievementList
+				.Select(id => dt_Achievements.ContainsKey(id) ? dt_Achievements[id] : new Achievement { id = id }).ToArray<IAchievement>();
 			Runtime.Enqueue(() => callback(list));
 		}
 
