@@ -131,6 +131,12 @@ public class FriendManager : MonoBehaviour
         go_CooperationReceiveList.SetActive(st_List == "CooperationReceiveList");
         go_FriendFind.SetActive(st_List == "FriendFind");
 
+        // Each list is drawn again from the server when it is opened.
+        ClearRows(tf_FriendList);
+        ClearRows(tf_FriendReceiveList);
+        ClearRows(tf_CooperationList);
+        ClearRows(tf_FriendFindList);
+
         Refresh();
     }
 
