@@ -356,6 +356,11 @@ public class SocialJobTests
 		Assert.Equal(9, (int)((JArray)State.Get(sitri.jo_Data, "ja_CooperationList"))[0]["it_ComIdx"]);
 		Assert.Equal("Sitri", (string)((JArray)State.Get(vassago.jo_Data, "ja_CooperationList"))[0]["st_UserDevilkingName"]);
 		Assert.Equal(7, (int)((JArray)State.Get(vassago.jo_Data, "ja_CooperationList"))[0]["it_ComIdx"]);
+
+		// removing the friend ends the cooperation on both sides
+		As(g, a, FriendScene, "call FriendManager.OnClickEdit", "call FriendItemControl.OnClickRemove", "wait 1");
+		Assert.Empty((JArray)State.Get(sitri.jo_Data, "ja_CooperationList"));
+		Assert.Empty((JArray)State.Get(vassago.jo_Data, "ja_CooperationList"));
 	}
 	#endregion
 }
