@@ -20,7 +20,7 @@ public class GamePlayer
 		{ "Loading", "LoadingManager" }, { "Intro", "IntroManager" }, { "Main2", "MainManager" }, { "Chr2", "ChrManager" },
 		{ "ComEdit", "ComEditManager" }, { "PrepareToWork", "PrepareToWorkManager" }, { "PrepareToPVE", "PrepareToPVEManager" },
 		{ "PrepareToAngelCom", "PrepareToAngelComManager" }, { "GoToWork", "GoToWorkManager" }, { "Profile", "ProfileManager" },
-		{ "RuleTheWorld", "RuleTheWorldManager" }, { "Friend", "FriendMainControl" }
+		{ "RuleTheWorld", "RuleTheWorldManager" }, { "Friend", "FriendManager" }
 	};
 	// Scripts that a prefab or a scene's object carries in Unity's files and no code adds itself:
 	// prefab path, or "<scene>:<manager's field>[/<child index>…]" → the game's script. (Story entry 0
