@@ -166,6 +166,13 @@ public class GamePlayer
 		if (t == typeof(string)) return s;
 		if (t.IsEnum) return Enum.Parse(t, s, true);
 		if (t == typeof(bool)) return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
+		// "null" for an object argument (a drag's PointerEventData: no pointer headless); "x,y[,z]" a position
+		if (s == "null" && !t.IsValueType) return null;
+		if (t == typeof(Vector3))
+		{
+			float[] fl = s.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+			return new Vector3(fl[0], fl[1], fl.Length > 2 ? fl[2] : 0f);
+		}
 		return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 	}
 
