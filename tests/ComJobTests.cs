@@ -288,6 +288,63 @@ public class ComJobTests
 		Assert.Equal(7, (int)ComOf(user, 0)["it_ComChr1"]);
 	}
 
+	static readonly string[] SwipeToNext = { "call MyScrollRect.OnBeginDrag null", "set PrepareToWorkManager.tf_ComListContent.localPosition -100,0,0",
+		"call MyScrollRect.OnDrag null", "call MyScrollRect.OnEndDrag null", "wait 2" };
+
+	[Fact]
+	public void J54_PickCompanyModeLevelAndRunnerThenGoToWork()
+	{
+		using Game g = new Game();
+		JObject jo_Com = Company(2, 1, "Abyss", 1, 0);
+		jo_Com["it_ComChr1"] = 7;
+		User user = Player(g, "Azazel", -1, 100, Company(1, 0, "Hell Inc", 1, 1000), jo_Com);
+		Put(g, user, "ja_UserChrList", new JArray(Chr(7, (int)Params.ChrSort.Dragon, 4)));
+		string st_Out = g.Run(Then(ToPrepareToWork, new[] { "screen" }, SwipeToNext, new[] { "call PrepareToWorkManager.OnClickModeChange",
+			"call PrepareToWorkManager.OnClickLevelChange", "screen", "call PrepareToWorkManager.OnClickCom", "wait 1", "screen",
+			"call PrepareToWorkManager.OnClickChrSelect 1", "wait 2", "scene" }));
+		string[] st_Screens = st_Out.Split("scene: PrepareToWork");
+		Assert.Contains("PrepareToWorkManager/tx_StageLevel = \"" + Work("스테이지 레벨 ") + "84\"", st_Screens[1]);
+		// the second company (value 0: level 42), hard mode (×1.5) at 60 %: 90만 and level 22
+		Assert.Contains("PrepareToWorkManager/tx_StageLevel = \"" + Work("스테이지 레벨 ") + "22\"", st_Screens[2]);
+		Assert.Contains("PrepareToWorkManager/tf_ComList_1/Child5/Child0 = \"90" + Work("만") + "\"", st_Screens[2]);
+		Assert.Contains("PrepareToWorkManager/tf_ChrList_1/Child1 = \"" + Params.getChrName(Params.ChrSort.Dragon) + "\"", st_Screens[3]);
+		Assert.EndsWith("GoToWork", st_Out.Trim());
+		Assert.True(State.Num(user.jo_Data, "it_UserFatigue") > 0);
+
+		// the next visit opens on the company of the last run
+		string st_Back = g.Run(Then(ToPrepareToWork, new[] { "screen" }));
+		Assert.Contains("PrepareToWorkManager/tx_StageLevel = \"" + Work("스테이지 레벨 ") + "42\"", st_Back);
+	}
+
+	[Fact]
+	public void J54_GoToWorkChecks()
+	{
+		using Game g = new Game();
+		User user = g.NewPlayer("Paimon");
+		Put(g, user, "it_UserDevilkingRank", 2);
+		Put(g, user, "it_UserTutorialWatch", 20);
+		// below CEO: the story company's run
+		string st_Npc = g.Run(Then(ToPrepareToWork, new[] { "screen", "call PrepareToWorkManager.OnClickGoToWork 0", "wait 2", "scene" }));
+		Assert.Contains("PrepareToWorkManager/tx_StageLevel = \"" + Work("돔페리뇽의 회사") + "\"", st_Npc);
+		Assert.EndsWith("GoToWork", st_Npc.Trim());
+
+		// too tired; 20 weapons ask first; the CEO's own go-to-work button always asks for a runner
+		Put(g, user, "it_UserDevilkingRank", -1);
+		Put(g, user, "ja_ComList", new JArray(Company(1, 0, "Hell Inc", 1, 0)));
+		Put(g, user, "it_UserFatigue", 95);
+		Put(g, user, "dt_UserFatigueTime", State.Now());
+		Put(g, user, "ja_WeaponList", new JArray(Enumerable.Range(0, 20).Select(i => JObject.FromObject(new { it_WeaponIdx = i, it_WeaponRank = 0, it_WeaponLevel = 0,
+			it_WeaponStatOrder = 0, it_WeaponFury = 0, it_WeaponLucky = 0, it_WeaponStrength = 0, it_WeaponPower = 0, it_WeaponSelect = -2 }))));
+		string st_Tired = g.Run(Then(ToPrepareToWork, new[] { "call PrepareToWorkManager.OnClickCom", "call PrepareToWorkManager.OnClickChrSelect 0", "screen" }));
+		Assert.Contains(Work("마왕의 피로도가 최대치에요\r\n피로도는 메인화면에서 확인 가능합니다"), st_Tired);
+		Put(g, user, "it_UserFatigue", 0);
+		string st_Full = g.Run(Then(ToPrepareToWork, new[] { "call PrepareToWorkManager.OnClickGoToWork 0", "screen", "call PopupControl.OnClickAction",
+			"call PopupControl.Close", "call PrepareToWorkManager.OnClickCom", "call PrepareToWorkManager.OnClickChrSelect 0", "screen", "call PopupControl.OnClickAction", "wait 2", "scene" }));
+		Assert.Contains(Work("출근 할 마왕군을\r\n선택하세요!"), st_Full);
+		Assert.Contains(Work("무기의 수가 최대치에요!\r\n새로운 무기를 얻을 수 없습니다\r\n출근하시겠습니까?"), st_Full);
+		Assert.EndsWith("GoToWork", st_Full.Trim());
+	}
+
 	[Fact]
 	public void J55_TaxiRideWorksTheCompanyIn120Seconds()
 	{

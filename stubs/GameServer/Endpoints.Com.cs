@@ -12,7 +12,7 @@ namespace GameServer
 	public static partial class Endpoints
 	{
 		// Params.ShopSort values these endpoints use; it_TaxiTicketMax caps the tickets incentives hand out.
-		const int it_ShopTimeMachineTicket = 3, it_ShopComBoost = 4, it_ShopComMove = 5, it_ChrDragon = 5;
+		const int it_ShopComBoost = 4, it_ShopComMove = 5, it_ChrDragon = 5;
 		const int it_ComMakeMoney = 3000, it_ComMaxLevel = 30, it_TaxiTicketMax = 3, it_LevelUpDevilGold = 50;
 
 		/// <summary>Taxi rides started (st_SecretKey → user, company) until their result is asked for.</summary>
@@ -23,13 +23,15 @@ namespace GameServer
 		/// promotes the devil king to CEO (rank -1); a CEO pays 3,000.</summary>
 		public static Reply ComMake(Req r)
 		{
-			JArray ja_Com = ComArray(r.Data);
+			JArray ja_Com = ComList(r.Data);
 			int it_ComPos = r.I("it_ComPos");
+			bool bl_Promotion = State.Num(r.Data, "it_UserDevilkingRank") == 5 && State.Num(r.Data, "it_UserDevilkingEXE") == 800;
+			// the new CEO leaves the story company (a CEO's PrepareToWork has no pay by rank for it)
+			if (bl_Promotion) foreach (JToken jt in ja_Com.Where(j => (int)j["it_ComSort"] == -1).ToList()) jt.Remove();
 			if (ja_Com.Count >= 4 || it_ComPos < 0 || it_ComPos > 3 || ja_Com.Any(j => (int)j["it_ComPos"] == it_ComPos))
 			{
 				return new Reply(Codes.FULL, "Com Full").Add("ja_ComList", ja_Com.DeepClone());
 			}
-			bool bl_Promotion = State.Num(r.Data, "it_UserDevilkingRank") == 5 && State.Num(r.Data, "it_UserDevilkingEXE") == 800;
 			if (!bl_Promotion && State.Num(r.Data, "it_UserDevilkingRank") != -1) return new Reply(Codes.ERROR, "DevilkingRank Not Match");
 			if (!bl_Promotion && State.Num(r.Data, "lg_UserMoney") < it_ComMakeMoney) return Copy(new Reply(Codes.NOT_EXISTS, "Money Not Exists"), r.Data, "lg_UserMoney");
 			if (!bl_Promotion) State.AddNum(r.Data, "lg_UserMoney", -it_ComMakeMoney);
@@ -65,7 +67,7 @@ namespace GameServer
 			JObject jo_Com = ComData(r.Data, r.I("it_ComIdx"));
 			if (jo_Com == null) return new Reply(Codes.NOT_EXISTS, "Com Not Exists").Add("it_ComIdx", r.I("it_ComIdx"));
 			if (State.Num(r.Data, "lg_UserMoney") < (long)jo_Com["lg_ComUpgradeMoney"]) return Copy(new Reply(Codes.NOT_EXISTS, "Money Not Exists"), r.Data, "lg_UserMoney");
-			if ((int)jo_Com["it_ComLevel"] >= it_ComMaxLevel) return new Reply(Codes.ERROR, "ComLevel Max");
+			if ((int)jo_Com["it_ComSort"] != 0 || (int)jo_Com["it_ComLevel"] >= it_ComMaxLevel) return new Reply(Codes.ERROR, "Com Not Upgradable");
 
 			State.AddNum(r.Data, "lg_UserMoney", -(long)jo_Com["lg_ComUpgradeMoney"]);
 			int it_Level = (int)jo_Com["it_ComLevel"] + 1;
@@ -83,7 +85,7 @@ namespace GameServer
 		{
 			JObject jo_Com = ComData(r.Data, r.I("it_ComIdx"));
 			if (jo_Com == null) return new Reply(Codes.NOT_EXISTS, "Com Not Exists").Add("it_ComIdx", r.I("it_ComIdx"));
-			if (ComArray(r.Data).Count < 2) return new Reply(Codes.FAIL, "Com Last");
+			if (ComList(r.Data).Count < 2) return new Reply(Codes.FAIL, "Com Last");
 			if ((int)jo_Com["it_ComSort"] != 0 || (long)jo_Com["lg_ComCurrentSize"] == 0) return new Reply(Codes.ERROR, "Com Not Sellable");
 
 			int it_Level = (int)jo_Com["it_ComLevel"];
@@ -142,7 +144,7 @@ namespace GameServer
 			if (it_Use == 1 && it_Ticket < 1) return new Reply(Codes.NOT_EXISTS, "TimeMachineTicket Not Exists").Add("it_TimeMachineUse", 1);
 			if (it_Use == 2 && State.Date(r.Data, "dt_UserADFreeFinishTime") < DateTime.UtcNow) return new Reply(Codes.NOT_EXISTS, "ADFree Not Exists").Add("it_TimeMachineUse", 2);
 
-			JObject[] jo_DragonList = new[] { (int)jo_Com["it_ComChr1"], (int)jo_Com["it_ComChr2"] }.Select(i => ChrData(r.Data, i))
+			JObject[] jo_DragonList = new[] { (int)jo_Com["it_ComChr1"], (int)jo_Com["it_ComChr2"] }.Select(i => UserChr(r.Data, i))
 				.Where(j => j != null && (int)j["it_ChrIdx"] == it_ChrDragon && (int)j["it_UserChrBuffCount"] > 0).ToArray();
 			int it_RefreshTime = 30 - jo_DragonList.Sum(j => (int)j["it_UserChrLevel"]);
 			if (State.Date(jo_Com, "dt_ComRefreshTime").AddMinutes(it_RefreshTime) > DateTime.UtcNow) return new Reply(Codes.LACK, "ComRefreshTime Lack");
@@ -199,10 +201,10 @@ namespace GameServer
 			}
 			else
 			{
-				JObject jo_Chr = ChrData(r.Data, it_UserChrIdx);
+				JObject jo_Chr = UserChr(r.Data, it_UserChrIdx);
 				if (jo_Chr == null || (int)jo_Chr["it_UserChrActive"] != 1) return new Reply(Codes.NOT_EXISTS, "Chr Not Exists");
 				if ((int)jo_Com[st_Slot] != -1) return new Reply(Codes.ALREADY, "ComChr Already");
-				foreach (JObject jo_Before in ComArray(r.Data).Cast<JObject>())
+				foreach (JObject jo_Before in ComList(r.Data).Cast<JObject>())
 				{
 					for (int i = 1; i <= 2; i++)
 					{
@@ -263,19 +265,7 @@ namespace GameServer
 		#endregion
 
 		#region company helpers
-		static JArray ComArray(JObject jo_Data)
-		{
-			JArray ja = State.Get(jo_Data, "ja_ComList") as JArray;
-			if (ja == null) State.Put(jo_Data, "ja_ComList", ja = new JArray());
-			return ja;
-		}
-
-		static JObject ComData(JObject jo_Data, int it_ComIdx) { return ComArray(jo_Data).FirstOrDefault(j => (int)j["it_ComIdx"] == it_ComIdx) as JObject; }
-
-		static JObject ChrData(JObject jo_Data, int it_UserChrIdx)
-		{
-			return (State.Get(jo_Data, "ja_UserChrList") as JArray ?? new JArray()).FirstOrDefault(j => (int)j["it_UserChrIdx"] == it_UserChrIdx) as JObject;
-		}
+		static JObject ComData(JObject jo_Data, int it_ComIdx) { return ComList(jo_Data).FirstOrDefault(j => (int)j["it_ComIdx"] == it_ComIdx) as JObject; }
 
 		static void SetComLevel(JObject jo_Com, int it_Level)
 		{
