@@ -63,6 +63,17 @@ public class ComJobTests
 	{
 		using Game g = new Game();
 		User user = Player(g, "Lucifer", -1, 10000, Company(1, 0, "Hell Inc", 1, 1000));
+		Put(g, user, "it_NotifComBoostCount", 1);
+		Put(g, user, "ja_CooperationList", JArray.Parse("[{\"it_ComIdx\": 1, \"st_UserDevilkingName\": \"Astaroth\", \"it_UserDevilkingFame\": 12}]"));
+		// a friend accepted cooperation (push): ComEdit reloads the cooperation list
+		string st_Coop = g.Run("call LoadingManager.OnClickLoginGuest", "wait 1", "push it_PushSort=-1 st_Sort=CooperationAccept title=Coop body=Yes", "wait 1",
+			"call MainManager.OnClickSceneLoad ComEdit", "wait 1", "screen", "call ComEditManager.OnClickCooperation", "call PopupControl.OnClickAction", "wait 1", "scene");
+		Assert.Contains("tf_CurrentCom/Child7/Child1 = \"Astaroth\"", st_Coop);
+		Assert.Contains("tf_CurrentCom/Child7/Child3 = \"34%\"", st_Coop);
+		Assert.EndsWith("Friend", st_Coop.Trim());
+		Assert.DoesNotContain("[exception]", st_Coop);
+		Assert.Equal(0, State.Num(user.jo_Data, "it_NotifComBoostCount"));
+
 		string st_Out = g.Run(Then(ToComEdit, new[] { "screen", "call ComEditManager.OnClickFunction", "screen", "call PopupControl.OnClickAction", "wait 1", "screen",
 			"call PopupControl.Close" }, Slide, new[] { "screen", "call ComEditManager.OnClickFunction", "set ComEditManager.if_ComName.text Abyss", "call ComEditManager.OnClickAreaRight",
 			"call ComEditManager.OnClickComMake", "wait 1", "screen", "call ComEditManager.OnClickBack", "wait 1", "scene" }));
