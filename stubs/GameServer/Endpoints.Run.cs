@@ -118,12 +118,6 @@ namespace GameServer
 			return (State.Get(jo_Data, "ja_UserChrList") as JArray)?.FirstOrDefault(j => (int?)j["it_UserChrIdx"] == it_UserChrIdx) as JObject;
 		}
 
-		static JObject Weapon(JObject jo_Data, int it_WeaponIdx)
-		{
-			if (it_WeaponIdx < 0) return null;
-			return (State.Get(jo_Data, "ja_WeaponList") as JArray)?.FirstOrDefault(j => (int?)j["it_WeaponIdx"] == it_WeaponIdx) as JObject;
-		}
-
 		static int WeaponStat(JObject jo_Weapon, string st_Stat) { return jo_Weapon == null ? 0 : (int)(jo_Weapon["it_Weapon" + st_Stat] ?? 0); }
 
 		static int DevilkingStat(Req r, string st_Stat, bool bl_Add)
