@@ -20,7 +20,15 @@ public class GamePlayer
 		{ "Loading", "LoadingManager" }, { "Intro", "IntroManager" }, { "Main2", "MainManager" }, { "Chr2", "ChrManager" },
 		{ "ComEdit", "ComEditManager" }, { "PrepareToWork", "PrepareToWorkManager" }, { "PrepareToPVE", "PrepareToPVEManager" },
 		{ "PrepareToAngelCom", "PrepareToAngelComManager" }, { "GoToWork", "GoToWorkManager" }, { "Profile", "ProfileManager" },
-		{ "RuleTheWorld", "RuleTheWorldManager" }, { "Friend", "FriendMainControl" }
+		{ "RuleTheWorld", "RuleTheWorldManager" }, { "Friend", "FriendManager" }
+	};
+	// Scripts that a prefab or a scene's object carries in Unity's files and no code adds itself:
+	// prefab path, or "<scene>:<manager's field>[/<child index>…]" → the game's script. (Story entry 0
+	// is the intro replay, StoryItemControl's default values.)
+	static readonly Dictionary<string, string> dt_Carried = new Dictionary<string, string>
+	{
+		{ "Prefabs/UIs/BackKey", "BackKeyControl" }, { "Prefabs/UIs/Attendance", "AttendanceControl" },
+		{ "Main2:go_Setup", "SetupControl" }, { "Main2:go_Story/0/2/0/0/0", "StoryItemControl" }
 	};
 	static readonly Assembly game = Assembly.Load("Assembly-CSharp");
 
@@ -39,6 +47,8 @@ public class GamePlayer
 		Runtime.SceneFactory = BuildScene;
 		RunPrefabs.Fill();
 		bl_Quit = false;
+		foreach (KeyValuePair<string, string> kv in dt_Carried.Where(kv => !kv.Key.Contains(':')))
+			((GameObject)Resources.Load(kv.Key)).AddComponent(game.GetType(kv.Value));
 		SceneManager.LoadScene("Loading");
 		Frames(3);
 	}
@@ -55,7 +65,14 @@ public class GamePlayer
 		string st_Manager;
 		Type t = dt_Scenes.TryGetValue(st_Name, out st_Manager) ? game.GetType(st_Manager) : null;
 		if (t == null) { tw.WriteLine("[error] scene " + st_Name + " has no manager script"); return; }
-		Runtime.MakePlaceholder(st_Manager).AddComponent(t);
+		Component c_Manager = Runtime.MakePlaceholder(st_Manager).AddComponent(t);
+		foreach (KeyValuePair<string, string> kv in dt_Carried.Where(kv => kv.Key.StartsWith(st_Name + ":")))
+		{
+			string[] st_Path = kv.Key.Substring(st_Name.Length + 1).Split('/');
+			Transform tf = ((GameObject)t.GetField(st_Path[0]).GetValue(c_Manager)).transform;
+			foreach (string st_Child in st_Path.Skip(1)) tf = tf.GetChild(int.Parse(st_Child));
+			tf.gameObject.AddComponent(game.GetType(kv.Value));
+		}
 	}
 
 	void Frames(int n)
@@ -98,20 +115,31 @@ public class GamePlayer
 
 	static string[] Split(string s) { return s.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries); }
 
-	// The active component of a game (or engine) script type.
+	// The active component of a game (or engine) script type; "Type[n]" is the n-th active one in
+	// hierarchy order (0 first), as a tap on one row of a list.
 	static Component Target(string st_Type)
 	{
+		int n = -1, k = st_Type.IndexOf('[');
+		if (k > 0) { n = int.Parse(st_Type.Substring(k + 1).TrimEnd(']'), CultureInfo.InvariantCulture); st_Type = st_Type.Substring(0, k); }
 		Type t = game.GetType(st_Type) ?? typeof(GameObject).Assembly.GetTypes().FirstOrDefault(x => x.Name == st_Type);
 		if (t == null) throw new Exception("no type " + st_Type);
-		Component c = UnityEngine.Object.FindObjectOfType(t) as Component;
-		if (c == null) throw new Exception("no active " + st_Type);
+		Component c = n < 0 ? UnityEngine.Object.FindObjectOfType(t) as Component
+			: Runtime.Roots.SelectMany(g => Shown(g.transform)).Select(g => Runtime.Peek(g, t)).Where(x => x != null).ElementAtOrDefault(n);
+		if (c == null) throw new Exception("no active " + st_Type + (n < 0 ? "" : "[" + n + "]"));
 		return c;
+	}
+
+	static IEnumerable<GameObject> Shown(Transform t)
+	{
+		if (!t.gameObject.activeSelf) yield break;
+		yield return t.gameObject;
+		for (int i = 0; i < t.childCount; i++) foreach (GameObject g in Shown(t.GetChild(i))) yield return g;
 	}
 
 	void Call(string st_Rest)
 	{
 		string[] st_Args = Split(st_Rest);
-		int i = st_Args[0].IndexOf('.');
+		int i = st_Args[0].LastIndexOf('.'); // the type may carry its namespace
 		if (i < 0) throw new Exception("expected <Type>.<Method>");
 		string st_Method = st_Args[0].Substring(i + 1);
 		Component c = Target(st_Args[0].Substring(0, i));
@@ -168,6 +196,13 @@ public class GamePlayer
 		if (t == typeof(string)) return s;
 		if (t.IsEnum) return Enum.Parse(t, s, true);
 		if (t == typeof(bool)) return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
+		// "null" for an object argument (a drag's PointerEventData: no pointer headless); "x,y[,z]" a position
+		if (s == "null" && !t.IsValueType) return null;
+		if (t == typeof(Vector3))
+		{
+			float[] fl = s.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+			return new Vector3(fl[0], fl[1], fl.Length > 2 ? fl[2] : 0f);
+		}
 		return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 	}
 
