@@ -54,7 +54,7 @@ namespace GameServer
 		{
 			int it_Rank = (int)State.Num(r.Data, "it_UserDevilkingRank"), it_EXE = (int)State.Num(r.Data, "it_UserDevilkingEXE");
 			int it_Difficulty = it_Rank == 0 ? 0 : new[] { 0, 15, 27, 42, 57, 72 }[Math.Min(Math.Max(it_Rank, 0), 5)] + it_EXE / 100 * 3;
-			bool bl_Boss = it_Rank >= 1 && it_EXE + 100 >= State.Num(r.Data, "it_UserDevilkingMaxEXE");
+			bool bl_Boss = it_Rank >= 1 && it_EXE + 100 >= Bar(r.Data);
 			long lg_Money = (long)(it_NPCMoneyList[Math.Min(Math.Max(it_Rank, 0), 5)] * (it_Hard == 1 ? 1.5f : 1f));
 			Reply reply = StartRun(r, it_UserChrIdx, -1, lg_Money, it_Difficulty, bl_Boss, it_Rank - 1, it_Hard);
 			return reply.Code != Codes.OK ? reply : reply.Add("it_ComIdx", -1).Add("it_BonusTime", 10).Add("ja_UserChrBuffCountList", new JArray());
@@ -168,7 +168,6 @@ namespace GameServer
 				.Add("lg_UserBonusMoney", lg_Bonus).Add("fl_ComGrow", bl_Own ? it_AddComExe / (float)lg_Max : 0f).Add("lg_LeftTimeMoney", lg_LeftTimeMoney)
 				.Add("ja_UserGetItemList", ja_Item).Add("it_AddUserDevilkingEXE", 100).Add("it_DevilkingMaxEXE", State.Num(d, "it_UserDevilkingMaxEXE"));
 			Promote(r, reply);
-			if (!bl_Own && State.Num(d, "it_UserDevilkingRank") == -1) jo_Com.Remove();    // a CEO leaves the story company
 
 			State.AddNum(d, "it_UserDailyMissionRun", 1);
 			State.Put(d, "it_UserDailyMissionCombo", Math.Max(State.Num(d, "it_UserDailyMissionCombo"), it_Combo));
@@ -223,19 +222,27 @@ namespace GameServer
 		}
 
 		// EXE needed for the next rank (ranks 0-5; the story's dialogs sit at these EXE steps); a CEO's fame step
-		static readonly int[] it_MaxEXEList = { 100, 300, 800, 700, 500, 900 };
-		const int it_FameEXE = 1000, it_LevelUpDevilGold = 10;
+		static readonly int[] it_MaxEXEList = { 100, 400, 800, 800, 800, 900 };
+		const int it_FameEXE = 1000, it_RunLevelUpDevilGold = 10;
 
-		/// <summary>+100 EXE; a full bar makes the next rank (5 → CEO, -1) with +5 speed, acceleration and mana
-		/// and +1 avoid, or, for a CEO, one more fame; either gives devil gold.</summary>
+		// The EXE at which a devil king below CEO is promoted; rank 5 stops at 800, where the story has him
+		// found a company (ComMake makes him CEO).
+		static int Bar(JObject d)
+		{
+			return State.Num(d, "it_UserDevilkingRank") == 5 ? 800 : (int)State.Num(d, "it_UserDevilkingMaxEXE");
+		}
+
+		/// <summary>+100 EXE; a full bar makes the next rank with +5 speed, acceleration and mana and +1 avoid,
+		/// or, for a CEO, one more fame; either gives devil gold.</summary>
 		static void Promote(Req r, Reply reply)
 		{
 			JObject d = r.Data;
-			int it_Rank = (int)State.Num(d, "it_UserDevilkingRank"), it_Max = (int)State.Num(d, "it_UserDevilkingMaxEXE");
+			int it_Rank = (int)State.Num(d, "it_UserDevilkingRank"), it_Max = it_Rank == -1 ? (int)State.Num(d, "it_UserDevilkingMaxEXE") : Bar(d);
 			long lg_EXE = State.AddNum(d, "it_UserDevilkingEXE", 100);
-			reply.Add("it_UserDevilkingLevelUp", lg_EXE >= it_Max ? 1 : 0);
-			if (lg_EXE < it_Max) return;
-			State.AddNum(d, "it_UserDevilGold", it_LevelUpDevilGold);
+			if (it_Rank == 5) State.Put(d, "it_UserDevilkingEXE", lg_EXE = Math.Min(lg_EXE, 800));
+			reply.Add("it_UserDevilkingLevelUp", lg_EXE >= it_Max && it_Rank != 5 ? 1 : 0);
+			if (lg_EXE < it_Max || it_Rank == 5) return;
+			State.AddNum(d, "it_UserDevilGold", it_RunLevelUpDevilGold);
 			if (it_Rank == -1)
 			{
 				State.Put(d, "it_UserDevilkingEXE", lg_EXE - it_Max);
@@ -245,15 +252,14 @@ namespace GameServer
 			}
 			else
 			{
-				it_Rank = it_Rank >= 5 ? -1 : it_Rank + 1;
-				State.Put(d, "it_UserDevilkingRank", it_Rank);
+				State.Put(d, "it_UserDevilkingRank", ++it_Rank);
 				State.Put(d, "it_UserDevilkingEXE", 0);
-				State.Put(d, "it_UserDevilkingMaxEXE", it_Rank == -1 ? it_FameEXE : it_MaxEXEList[it_Rank]);
+				State.Put(d, "it_UserDevilkingMaxEXE", it_MaxEXEList[it_Rank]);
 				foreach (string st in new[] { "MaxSpeed", "Accel", "Mana" }) State.AddNum(d, "it_UserDevilking" + st, 5);
 				State.AddNum(d, "it_UserDevilkingAvoid", 1);
 				Copy(reply, d, "it_UserDevilkingRank", "it_UserDevilkingMaxEXE", "it_UserDevilkingMaxSpeed", "it_UserDevilkingAccel", "it_UserDevilkingMana", "it_UserDevilkingAvoid");
 			}
-			Copy(reply, d, "it_UserDevilkingEXE").Add("it_LevelUpDevilGold", it_LevelUpDevilGold);
+			Copy(reply, d, "it_UserDevilkingEXE").Add("it_LevelUpDevilGold", it_RunLevelUpDevilGold);
 		}
 
 		/// <summary>A character's career: EXE fades 100 per 3 hours since dt_UserChrRefreshTime (down a level, not

@@ -147,6 +147,9 @@ public class GamePlayer
 		MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
 			.Where(x => x.Name == st_Method).OrderBy(x => Math.Abs(x.GetParameters().Length - args.Count))
 			.FirstOrDefault(x => x.GetParameters().Length == args.Count || (x.GetParameters().Length > 0 && x.GetParameters().Length < args.Count && x.GetParameters().Last().ParameterType == typeof(string)));
+		// An animation event may name a private method of the script or its base (BossControl.TransformFinish).
+		for (Type x = c.GetType(); m == null && x != null; x = x.BaseType)
+			m = x.GetMethods(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly).FirstOrDefault(y => y.Name == st_Method && y.GetParameters().Length == args.Count);
 		if (m == null) throw new Exception("no public " + st_Args[0] + " taking " + args.Count + " argument(s)");
 		ParameterInfo[] ps = m.GetParameters();
 		if (ps.Length < args.Count)
