@@ -23,7 +23,6 @@ static class RunPrefabs
 		("Items/RandomBox", "RandomBox", true, null), ("Items/GetItem", "GetItem", true, null), ("Items/Bonus", "Bonus", true, null),
 		("Items/Money", "Money", true, null), ("Items/Tunnel", "Tunnel", true, null), ("Items/Pigeon", "Pigeon", true, null),
 		("Items/Manhole,Items/BonusManhole,Obstacles/AngelManhole1,Obstacles/AngelManhole2,Obstacles/AngelManhole3", "Manhole", true, null),
-		("Obstacles/FallingRock", "FallingRock", false, null),
 		("Obstacles/ConstructionObstacle", "Obstacle", false, "ConstructionObstacleControl"), ("Obstacles/Column", "Obstacle", false, ""),
 		("Obstacles/AngelObstacle1,Obstacles/AngelObstacle2", "Obstacle", false, "AngelObstacleControl"),
 		("Bosses/Turtle,Bosses/Beelzebub,Bosses/Poseidon,Bosses/Guardian,Bosses/Dragon,Bosses/Domperignon,Bosses/AngelTurtle,Bosses/AngelGuardian,Bosses/AngelBeelzebub", "Boss", false, null),
@@ -44,6 +43,8 @@ static class RunPrefabs
 		GameObject go_Cat = ((GameObject)Resources.Load("Prefabs/Obstacles/CatObstacle")).transform.GetChild(0).GetComponent<CatObstacleControl>().tf_Cat.gameObject;
 		Meet(go_Cat, "Obstacle", false);
 		Runtime.Carries(go_Cat, typeof(CatControl));
+		// A falling rock hits only once it lands: FallingRockControl then shows its go_Collider.
+		Meet(((GameObject)Resources.Load("Prefabs/Obstacles/FallingRock")).GetComponent<FallingRockControl>().go_Collider, "FallingRock", false);
 	}
 
 	// Scene objects the run's scripts find by name: the bosses' projectiles go under "Projectiles".
