@@ -1,7 +1,8 @@
 // Stand-in for the run's prefab files (what Unity's prefab assets hold and no code sets): the tag and
-// trigger collider by which the runner meets each object, on the prefab's root or, where the code reads
-// the script from `col.transform.parent`, on a child; and, where the code tests whether a script is
-// there (`col.GetComponent<CatControl>() != null`), the game's scripts the object carries.
+// trigger collider by which the runner meets each object — on the prefab's root, on its first child
+// where the code reads the script from `col.transform.parent`, or on the object a script's field names
+// (a rock's go_Collider, shown when it lands) — and, where the code tests whether a script is there
+// (`col.GetComponent<CatControl>() != null`), the game's scripts the object carries.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -12,21 +13,28 @@ static class RunPrefabs
 {
 	static readonly Assembly game = Assembly.Load("Assembly-CSharp");
 
-	// prefab paths (comma list) → tag, collider on a child, scripts carried (null: any, as a placeholder)
-	static readonly (string st_Paths, string st_Tag, bool bl_Child, string st_Scripts)[] rows =
+	// prefab paths (comma list) → tag; where the collider sits ("" root, "0" first child, "[0/]Script.field");
+	// scripts the object carries (null: any, as a placeholder)
+	static readonly (string st_Paths, string st_Tag, string st_Where, string st_Scripts)[] rows =
 	{
-		("Users/User", "User", false, null), ("Users/Colleague", "Colleague", false, null),
-		("People/Man,People/Woman,People/Runner,People/Drunk,People/Bycircle,People/Slime,People/WelshCorgi,People/Giraffe,People/Elephant,People/Bulldozer", "People", false, null),
-		("People/Angel", "Angel", false, null),
-		("Monsters/Hentai,Monsters/Skater,Monsters/Mosquito,Monsters/Mosquito2", "Monster", false, null),
-		("Items/TimeMachine", "TimeMachine", false, null), ("Items/GoldGoblin", "GoldGoblin", false, null),
-		("Items/RandomBox", "RandomBox", true, null), ("Items/GetItem", "GetItem", true, null), ("Items/Bonus", "Bonus", true, null),
-		("Items/Money", "Money", true, null), ("Items/Tunnel", "Tunnel", true, null), ("Items/Pigeon", "Pigeon", true, null),
-		("Items/Manhole,Items/BonusManhole,Obstacles/AngelManhole1,Obstacles/AngelManhole2,Obstacles/AngelManhole3", "Manhole", true, null),
-		("Obstacles/ConstructionObstacle", "Obstacle", false, "ConstructionObstacleControl"), ("Obstacles/Column", "Obstacle", false, ""),
-		("Obstacles/AngelObstacle1,Obstacles/AngelObstacle2", "Obstacle", false, "AngelObstacleControl"),
-		("Bosses/Turtle,Bosses/Beelzebub,Bosses/Poseidon,Bosses/Guardian,Bosses/Dragon,Bosses/Domperignon,Bosses/AngelTurtle,Bosses/AngelGuardian,Bosses/AngelBeelzebub", "Boss", false, null),
-		("Projectiles/ProjectileFireBall,Projectiles/PoseidonProjectile,Projectiles/DomperignonProjectile,Projectiles/GuardianProjectile", "Projectile", false, "ProjectileControl"),
+		("Users/User", "User", "", null), ("Users/Colleague", "Colleague", "", null),
+		("People/Man,People/Woman,People/Runner,People/Drunk,People/Bycircle,People/Slime,People/WelshCorgi,People/Giraffe,People/Elephant,People/Bulldozer", "People", "", null),
+		("People/Angel", "Angel", "", null),
+		("Monsters/Hentai,Monsters/Skater,Monsters/Mosquito,Monsters/Mosquito2", "Monster", "", null),
+		("Items/TimeMachine", "TimeMachine", "", null), ("Items/GoldGoblin", "GoldGoblin", "", null),
+		("Items/RandomBox", "RandomBox", "0", null), ("Items/GetItem", "GetItem", "0", null), ("Items/Bonus", "Bonus", "0", null),
+		("Items/Money", "Money", "0", null), ("Items/Tunnel", "Tunnel", "0", null), ("Items/Pigeon", "Pigeon", "0", null),
+		("Items/Manhole,Items/BonusManhole,Obstacles/AngelManhole1,Obstacles/AngelManhole2,Obstacles/AngelManhole3", "Manhole", "0", null),
+		("Obstacles/FallingRock", "FallingRock", "FallingRockControl.go_Collider", null),
+		("Obstacles/ConstructionObstacle", "Obstacle", "", "ConstructionObstacleControl"), ("Obstacles/Column", "Obstacle", "", ""),
+		("Obstacles/CatObstacle", "Obstacle", "0/CatObstacleControl.tf_Cat", "CatControl"),
+		("Obstacles/AngelObstacle1,Obstacles/AngelObstacle2", "Obstacle", "", "AngelObstacleControl"),
+		("Bosses/Turtle,Bosses/Beelzebub,Bosses/Poseidon,Bosses/Guardian,Bosses/Dragon,Bosses/Domperignon,Bosses/AngelTurtle,Bosses/AngelGuardian,Bosses/AngelBeelzebub", "Boss", "", null),
+		// the runner's fire ball (its own trigger knocks people and monsters); of the bosses' attacks only the angel
+		// guardian's moving shot, which goes away by itself: the others end by their clip's event (Remove), which
+		// does not run here, and would stay on the road for good
+		("Projectiles/ProjectileFireBall", "Projectile", "", "ProjectileControl"),
+		("Projectiles/GuardianProjectile2", "BossBigAttack", "", "GuardianProjectile2Control"),
 	};
 
 	// Called on each fresh start, after the engine's asset cache is emptied.
@@ -35,16 +43,11 @@ static class RunPrefabs
 		foreach (var row in rows)
 			foreach (string st_Path in row.st_Paths.Split(','))
 			{
-				GameObject g = (GameObject)Resources.Load("Prefabs/" + st_Path);
-				Meet(g, row.st_Tag, row.bl_Child);
-				if (row.st_Scripts != null) Runtime.Carries(g, Scripts(row.st_Scripts));
+				GameObject c = At((GameObject)Resources.Load("Prefabs/" + st_Path), row.st_Where);
+				c.tag = row.st_Tag;
+				c.AddComponent<BoxCollider>();
+				if (row.st_Scripts != null) Runtime.Carries(c, row.st_Scripts.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(s => game.GetType(s)).ToArray());
 			}
-		// The cat jumps out of its bush: CatObstacleControl on the first child moves tf_Cat, the one met.
-		GameObject go_Cat = ((GameObject)Resources.Load("Prefabs/Obstacles/CatObstacle")).transform.GetChild(0).GetComponent<CatObstacleControl>().tf_Cat.gameObject;
-		Meet(go_Cat, "Obstacle", false);
-		Runtime.Carries(go_Cat, typeof(CatControl));
-		// A falling rock hits only once it lands: FallingRockControl then shows its go_Collider.
-		Meet(((GameObject)Resources.Load("Prefabs/Obstacles/FallingRock")).GetComponent<FallingRockControl>().go_Collider, "FallingRock", false);
 	}
 
 	// Scene objects the run's scripts find by name: the bosses' projectiles go under "Projectiles".
@@ -53,13 +56,16 @@ static class RunPrefabs
 		if (st_Scene == "GoToWork") Runtime.MakePlaceholder("Projectiles");
 	}
 
-	static void Meet(GameObject g, string st_Tag, bool bl_Child)
+	static GameObject At(GameObject g, string st_Where)
 	{
-		// the first child (the prefab's picture, as the code's GetChild(0) has it) carries the collider
-		GameObject c = bl_Child ? g.transform.GetChild(0).gameObject : g;
-		c.tag = st_Tag;
-		c.AddComponent<BoxCollider>();
+		if (st_Where.StartsWith("0"))
+		{
+			g = g.transform.GetChild(0).gameObject;
+			st_Where = st_Where.TrimStart('0', '/');
+		}
+		if (st_Where == "") return g;
+		string[] st = st_Where.Split('.');
+		object o = game.GetType(st[0]).GetField(st[1]).GetValue(g.GetComponent(game.GetType(st[0])));
+		return o is Component ? ((Component)o).gameObject : (GameObject)o;
 	}
-
-	static Type[] Scripts(string st_List) { return st_List.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(s => game.GetType(s)).ToArray(); }
 }
