@@ -16,7 +16,7 @@ public class RunJobTests
 		"call PrepareToWorkManager.OnClickGoToWork 0", "wait 8" };
 	static readonly string[] NextStage = { "call NextStageControl.CallMakeStage", "wait 2", "call NextStageControl.CallStartRun" };
 	static readonly string[] BossShow = { "call GoToWorkManager.BossGroundShow", "call GoToWorkManager.BossSpeach", "wait 1",
-		"call BossControl.TransformFinish", "call GoToWorkManager.BossRun" };
+		"call BossControl.TransformFinish", "call GoToWorkManager.BossRun", "call UserControl.FinishStun" };
 	static readonly string[] Collect = { "screen", "call GoToWorkManager.OnClickLevelUpConfirm", "wait 3", "call GoToWorkManager.OnClickOK", "wait 2",
 		"call GoToWorkManager.OnClickBoxAllOpen", "wait 4" };
 
