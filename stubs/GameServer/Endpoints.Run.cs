@@ -109,7 +109,7 @@ namespace GameServer
 		/// <summary>The result of a run started under st_SecretKey (ERROR for an unknown or used key). Time machine
 		/// tickets used are taken (NOT_EXISTS when none is left). A run with time left (the time given —
 		/// 80 s and 10 s for each time machine picked up, ticket or ad — less fl_Time) is a win: pay times the
-		/// buffs the result screen adds (combo rank ×5 %, the staff's levels, the company booster +100 %),
+		/// buffs the result screen adds (combo rank ×5 %, the staff's levels and special buffs, the company booster +100 %),
 		/// the bonus letters' money (pay × it_Bonus %, as the run shows it), 1 % of pay a second left, the
 		/// item boxes picked up, company growth, devil-king EXE (+100; the bar full is a promotion, or fame
 		/// for a CEO), the runner's career, daily mission counts; a boss win opens one quiz.</summary>
@@ -138,21 +138,37 @@ namespace GameServer
 			int it_ComboRank = 0;
 			for (float fl_Sum = 0; fl_Sum + (it_ComboRank + 1) * 5 <= r.F("fl_ComboGage") && it_ComboRank < 5; it_ComboRank++, fl_Sum += it_ComboRank * 5) { }
 			float fl_Buff = it_ComboRank * 5;
+			int it_GrowBuff = 0;
+			JArray ja_Buff = new JArray();
 			reply.Add("it_Result", 1).Add("fl_ComboBoost", (float)fl_Buff).Add("it_RuleTheWorldBuff", 0).Add("it_EventBuff", 0);
 			if (it_ComIdx != -1)
 			{
-				int it_LevelSum = new[] { "it_ComChr1", "it_ComChr2" }.Select(k => UserChr(d, (int)(jo_Com[k] ?? -1))).Where(j => j != null).Sum(j => (int)(j["it_UserChrLevel"] ?? 0));
+				JObject[] jo_Staff = new[] { "it_ComChr1", "it_ComChr2" }.Select(k => UserChr(d, (int)(jo_Com[k] ?? -1))).Where(j => j != null).ToArray();
+				int it_LevelSum = jo_Staff.Sum(j => (int)(j["it_UserChrLevel"] ?? 0)), it_ChrBuff = 0;
+				// a staff member's special buff (Chr2 shows factor × career): Dracula's pay +level %, the zombie's
+				// run reward +2·level % (both in the salary buff), the human friend's company growth +level %; each
+				// spends one of its stacks
+				foreach (JObject jo in jo_Staff.Where(j => (int)(j["it_UserChrBuffCount"] ?? 0) > 0 && (int)j["it_ChrIdx"] <= 2))
+				{
+					int it_Level = (int)(jo["it_UserChrLevel"] ?? 0), it_Sort = (int)jo["it_ChrIdx"];
+					if (it_Sort == 1) it_GrowBuff += it_Level;
+					else it_ChrBuff += (it_Sort == 2 ? 2 : 1) * it_Level;
+					jo["it_UserChrBuffCount"] = (int)jo["it_UserChrBuffCount"] - 1;
+					ja_Buff.Add(new JObject(new JProperty("it_UserChrIdx", jo["it_UserChrIdx"]), new JProperty("it_UserChrBuffCount", jo["it_UserChrBuffCount"])));
+				}
 				bool bl_Boost = State.Date(jo_Com, "dt_ComBoostTime").AddMinutes(30) >= DateTime.UtcNow;
-				fl_Buff += it_LevelSum + (bl_Boost ? 100 : 0);
-				reply.Add("it_ComChrLevelSum", it_LevelSum).Add("it_ComChrBuff", 0).Add("it_CooperationFame", 0).Add("it_CooperationBoost", 0).Add("it_ComBoost", bl_Boost ? 1 : 0);
+				fl_Buff += it_LevelSum + it_ChrBuff + (bl_Boost ? 100 : 0);
+				reply.Add("it_ComChrLevelSum", it_LevelSum).Add("it_ComChrBuff", it_ChrBuff).Add("it_CooperationFame", 0).Add("it_CooperationBoost", 0).Add("it_ComBoost", bl_Boost ? 1 : 0);
 			}
 			long lg_Bonus = lg_Money * r.I("it_Bonus") / 100, lg_LeftTimeMoney = (long)(lg_Money * fl_LeftTime / 100f);
 			State.AddNum(d, "lg_UserMoney", (long)(lg_Money * (1 + fl_Buff * 0.01f)) + lg_Bonus + lg_LeftTimeMoney);
 
-			// company growth: 10 points (15 hard) of its size, times the buffs; the story company does not grow
+			// company growth: 10 points (15 hard) of its size (more with the human friend's buff), times the buffs;
+			// the story company does not grow
 			int it_AddComExe = it_Hard == 1 ? 15 : 10;
 			long lg_Max = Math.Max(1, (long)jo_Com["lg_ComMaxSize"]);
-			if (bl_Own) jo_Com["lg_ComCurrentSize"] = Math.Min(lg_Max, (long)jo_Com["lg_ComCurrentSize"] + (long)(it_AddComExe * (100 + fl_Buff) / 100));
+			float fl_ComGrow = it_AddComExe * (100 + it_GrowBuff) / 100f / lg_Max;
+			if (bl_Own) jo_Com["lg_ComCurrentSize"] = Math.Min(lg_Max, (long)jo_Com["lg_ComCurrentSize"] + (long)(fl_ComGrow * lg_Max * (100 + fl_Buff) / 100));
 			jo_Com["it_ComPlayCount"] = (int)(jo_Com["it_ComPlayCount"] ?? 0) + 1;
 
 			// items picked up (at most the run's one box): skin piece, PVE ticket or devil gold (box codes 0-2)
@@ -165,7 +181,7 @@ namespace GameServer
 			}
 
 			reply.Add("it_UserGoToWorkHard", it_Hard).Add("it_AddComExe", it_AddComExe).Add("fl_LeftTime", fl_LeftTime).Add("lg_ComMoney", lg_Money)
-				.Add("lg_UserBonusMoney", lg_Bonus).Add("fl_ComGrow", bl_Own ? it_AddComExe / (float)lg_Max : 0f).Add("lg_LeftTimeMoney", lg_LeftTimeMoney)
+				.Add("lg_UserBonusMoney", lg_Bonus).Add("fl_ComGrow", bl_Own ? fl_ComGrow : 0f).Add("lg_LeftTimeMoney", lg_LeftTimeMoney)
 				.Add("ja_UserGetItemList", ja_Item).Add("it_AddUserDevilkingEXE", 100).Add("it_DevilkingMaxEXE", State.Num(d, "it_UserDevilkingMaxEXE"));
 			Promote(r, reply);
 
@@ -173,12 +189,10 @@ namespace GameServer
 			State.Put(d, "it_UserDailyMissionCombo", Math.Max(State.Num(d, "it_UserDailyMissionCombo"), it_Combo));
 			if ((int)jo_Run["it_BossSort"] == 5) State.AddNum(d, "it_UserDomperignonCount", 1);
 			State.AddNum(d, "it_UserComRunCount", 1);
-			JArray ja_Buff = new JArray();
 			JObject jo_Chr = UserChr(d, it_UserChrIdx);
 			if (jo_Chr != null)
 			{
 				Career(jo_Chr, it_AddComExe * 10);
-				ja_Buff.Add(new JObject(new JProperty("it_UserChrIdx", it_UserChrIdx), new JProperty("it_UserChrBuffCount", jo_Chr["it_UserChrBuffCount"] ?? 0)));
 				reply.Add("it_UserChrRunCount", jo_Chr["it_UserChrRunCount"]).Add("it_UserChrLevel", jo_Chr["it_UserChrLevel"])
 					.Add("it_UserChrExe", jo_Chr["it_UserChrExe"]).Add("dt_UserChrRefreshTime", jo_Chr["dt_UserChrRefreshTime"]);
 			}
