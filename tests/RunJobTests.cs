@@ -106,6 +106,43 @@ public class RunJobTests
 	}
 
 	[Fact]
+	public void J59_CompanyRunWithStaffPaysTheirBuffsGrowsTheCompanyAndTheRunnersCareer()
+	{
+		using Game g = new Game();
+		// a CEO's company (pay 500, size 0 of 100) staffed by Dracula (career 3, two buff stacks), who runs it
+		JObject jo_Com = JObject.FromObject(new
+		{
+			it_ComIdx = 1, it_ComPos = 0, st_ComName = "Hell Inc", it_ComArea = 0, it_ComSort = 0, it_ComLevel = 1, lg_ComCurrentSize = 0L, lg_ComMaxSize = 100L,
+			lg_ComPay = 500L, lg_ComUpgradeMoney = 3000L, it_ComPlayCount = 0, it_ComChr1 = 0, it_ComChr2 = -1, dt_ComBoostTime = "", dt_ComRefreshTime = State.Now()
+		});
+		JObject jo_Chr = JObject.FromObject(new
+		{
+			it_UserChrIdx = 0, it_ChrIdx = 0, it_UserChrActive = 1, it_UserChrLevel = 3, it_UserChrExe = 0, it_UserChrSkinIdx = 0, it_UserChrWeaponIdx = -1,
+			it_UserChrBuffCount = 2, dt_UserChrBuffTime = "", dt_UserChrRefreshTime = State.Now(), it_UserChrRunCount = 0, it_ChrMaxSpeed = 60, it_ChrAccel = 40,
+			it_ChrMana = 20, it_ChrFury = 1900, it_ChrLucky = 0, it_ChrStrength = 0, it_ChrPower = 0, it_ChrSkillIdx = 1
+		});
+		User user = Player(g, "Ceo", -1, 0, 1000, ("ja_ComList", new JArray(jo_Com)), ("ja_UserChrList", new JArray(jo_Chr)), ("lg_UserMoney", 1000L));
+		string st = g.Run(Then(new[] { "call LoadingManager.OnClickLoginGuest", "wait 1", "call MainManager.OnClickSceneLoad PrepareToWork", "wait 1",
+			"call PrepareToWorkManager.OnClickCom", "wait 1", "call PrepareToWorkManager.OnClickChrSelect 1", "wait 8" },
+			Keep(30, true), NextStage, Keep(30, true), NextStage, Keep(30, true), Collect, new[] { "screen" }));
+		string st_Result = st.Split("scene: ")[1];
+		Assert.Contains("GoToWorkManager/tx_Name = \"" + Params.getChrName(Params.ChrSort.Dracula) + "\"", st_Result);
+		Assert.Contains("BuffItem(Clone) = \"" + Word("마왕군 경력 합 ") + "3 +3%\"", st_Result);
+		Assert.Contains("BuffItem(Clone) = \"" + Word("마왕군 특수 버프 합 ") + "3%\"", st_Result);
+		Assert.Contains("tf_ResultNew/Child4/Child1 = \"" + Params.getChrName(Params.ChrSort.Dracula) + Word(" 경력 ") + "3\"", st_Result);
+		long lg_Salary = Shown(st_Result, "tf_ResultNew/Child5");
+		Assert.Equal(1000 + lg_Salary + Shown(st_Result, "tf_ResultNew/Child7") + Shown(st_Result, "tf_ResultNew/Child8"), Num(g, user, "lg_UserMoney"));
+		Assert.True(lg_Salary >= 530);
+		JObject jo_ComNow = (JObject)((JArray)State.Get(user.jo_Data, "ja_ComList"))[0], jo_ChrNow = (JObject)((JArray)State.Get(user.jo_Data, "ja_UserChrList"))[0];
+		Assert.True((long)jo_ComNow["lg_ComCurrentSize"] >= 10);
+		Assert.Equal(1, (int)jo_ComNow["it_ComPlayCount"]);
+		Assert.Equal(1, (int)jo_ChrNow["it_UserChrBuffCount"]);
+		Assert.Equal(1, (int)jo_ChrNow["it_UserChrRunCount"]);
+		Assert.Equal(100, (int)jo_ChrNow["it_UserChrExe"]);
+		Assert.StartsWith("Main2", st.Split("scene: ").Last());
+	}
+
+	[Fact]
 	public void J59_BossRunIsWonByRunningIntoTheBossAndItsHpFallsByThePower()
 	{
 		using Game g = new Game();
