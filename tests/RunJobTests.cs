@@ -146,7 +146,7 @@ public class RunJobTests
 	public void J59_BossRunIsWonByRunningIntoTheBossAndItsHpFallsByThePower()
 	{
 		using Game g = new Game();
-		// rank 1 at 300 of 400: the run that fills the bar has the boss (Params.Boss 0, TurtleControl) on the third stage
+		// rank 1 at 300 of 400: the run that fills the bar has the boss (the Dragon, DragonControl) on the third stage
 		// (high fury: a long fever carries the runner through a stage of falling rocks)
 		User strong = Player(g, "Strong", 1, 300, 400, ("it_UserDevilkingMaxSpeed", 60), ("it_UserDevilkingFury", 1900), ("it_UserDevilkingPower", 400));
 		string st_Strong = g.Run(Then(ToWork, Keep(30, true), NextStage, Keep(30, true), NextStage, new[] { "wait 1" }, BossShow,

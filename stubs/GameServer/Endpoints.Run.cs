@@ -56,7 +56,9 @@ namespace GameServer
 			int it_Difficulty = it_Rank == 0 ? 0 : new[] { 0, 15, 27, 42, 57, 72 }[Math.Min(Math.Max(it_Rank, 0), 5)] + it_EXE / 100 * 3;
 			bool bl_Boss = it_Rank >= 1 && it_EXE + 100 >= Bar(r.Data);
 			long lg_Money = (long)(it_NPCMoneyList[Math.Min(Math.Max(it_Rank, 0), 5)] * (it_Hard == 1 ? 1.5f : 1f));
-			Reply reply = StartRun(r, it_UserChrIdx, -1, lg_Money, it_Difficulty, bl_Boss, it_Rank - 1, it_Hard);
+			// the promotion boss of each rank is the one whose speech BossControl.InitialSpeach and the story's
+			// dialogs pair with it: rank 1 Dragon, 2 Beelzebub, 3 Poseidon, 4 Guardian, 5 Domperignon (Params.Boss)
+			Reply reply = StartRun(r, it_UserChrIdx, -1, lg_Money, it_Difficulty, bl_Boss, new[] { 0, 4, 1, 2, 3, 5 }[Math.Min(Math.Max(it_Rank, 0), 5)], it_Hard);
 			return reply.Code != Codes.OK ? reply : reply.Add("it_ComIdx", -1).Add("it_BonusTime", 10).Add("ja_UserChrBuffCountList", new JArray());
 		}
 
@@ -70,7 +72,7 @@ namespace GameServer
 			State.Put(r.Data, "it_UserFatigue", Math.Min(100, it_Fatigue + it_RunFatigue));
 			State.Put(r.Data, "dt_UserFatigueTime", State.Now());
 			it_Difficulty = Math.Max(1, it_Difficulty);
-			// bosses of a work run: Params.Boss 0-5 (the Angel ones are the angel company's), in turn
+			// bosses of a work run: Params.Boss 0-5 (the Angel ones are the angel company's); a company's in turn
 			int it_BossSort = bl_Boss ? ((it_BossNum % 6) + 6) % 6 : -1;
 			string st_SecretKey = Guid.NewGuid().ToString("N");
 			ht_RunBook.GetOrCreateValue(r.user).ht_Run[st_SecretKey] = JObject.FromObject(new
