@@ -22,6 +22,14 @@ public class GamePlayer
 		{ "PrepareToAngelCom", "PrepareToAngelComManager" }, { "GoToWork", "GoToWorkManager" }, { "Profile", "ProfileManager" },
 		{ "RuleTheWorld", "RuleTheWorldManager" }, { "Friend", "FriendMainControl" }
 	};
+	// Rows a scene holds where the code's data must match their number (placeholders would make ten
+	// array elements and no children): the four rivals' panels, the six devil ranks, the devil king and
+	// eight characters; the angel tower's two headers and eight order slots, its eight pickable runners.
+	static readonly Dictionary<string, int> dt_SceneRows = new Dictionary<string, int>
+	{
+		{ "GoToWorkManager.tf_YourDataList", 4 }, { "PrepareToPVEManager.tf_RankList", 6 }, { "PrepareToPVEManager.tf_UserChrRankList", 9 },
+		{ "PrepareToAngelComManager.tf_SelectedList", 10 }, { "PrepareToAngelComManager.tf_SelectList", 8 }
+	};
 	static readonly Assembly game = Assembly.Load("Assembly-CSharp");
 
 	readonly TextWriter tw;
@@ -53,7 +61,19 @@ public class GamePlayer
 		string st_Manager;
 		Type t = dt_Scenes.TryGetValue(st_Name, out st_Manager) ? game.GetType(st_Manager) : null;
 		if (t == null) { tw.WriteLine("[error] scene " + st_Name + " has no manager script"); return; }
-		Runtime.MakePlaceholder(st_Manager).AddComponent(t);
+		Component c = Runtime.MakePlaceholder(st_Manager).AddComponent(t);
+		foreach (KeyValuePair<string, int> kv in dt_SceneRows.Where(kv => kv.Key.StartsWith(st_Manager + ".")))
+		{
+			FieldInfo f = t.GetField(kv.Key.Substring(st_Manager.Length + 1));
+			if (f.GetValue(c) is Transform) ((Transform)f.GetValue(c)).GetChild(kv.Value - 1);
+			else
+			{
+				Array a = (Array)f.GetValue(c), b = Array.CreateInstance(a.GetType().GetElementType(), kv.Value);
+				Array.Copy(a, b, kv.Value);
+				for (int i = kv.Value; i < a.Length; i++) UnityEngine.Object.Destroy(((Component)a.GetValue(i)).gameObject);
+				f.SetValue(c, b);
+			}
+		}
 	}
 
 	void Frames(int n)
