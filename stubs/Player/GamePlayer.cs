@@ -22,6 +22,12 @@ public class GamePlayer
 		{ "PrepareToAngelCom", "PrepareToAngelComManager" }, { "GoToWork", "GoToWorkManager" }, { "Profile", "ProfileManager" },
 		{ "RuleTheWorld", "RuleTheWorldManager" }, { "Friend", "FriendMainControl" }
 	};
+	// Scripts that a prefab or a scene's panel carries in Unity's files and no code adds itself:
+	// prefab path or "<scene>:<manager's field>" → the game's script.
+	static readonly Dictionary<string, string> dt_Carried = new Dictionary<string, string>
+	{
+		{ "Prefabs/UIs/BackKey", "BackKeyControl" }, { "Main2:go_Setup", "SetupControl" }
+	};
 	// Rows a scene holds where the code's data must match their number (placeholders would make ten
 	// array elements and no children): the four rivals' panels, the six devil ranks, the devil king and
 	// eight characters; the angel tower's two headers and eight order slots, its eight pickable runners.
@@ -30,6 +36,8 @@ public class GamePlayer
 		{ "GoToWorkManager.tf_YourDataList", 4 }, { "PrepareToPVEManager.tf_RankList", 6 }, { "PrepareToPVEManager.tf_UserChrRankList", 9 },
 		{ "PrepareToAngelComManager.tf_SelectedList", 10 }, { "PrepareToAngelComManager.tf_SelectList", 8 }
 	};
+	// Other roots a scene holds that the code finds by name (the bosses' projectile holder).
+	static readonly Dictionary<string, string> dt_SceneRoots = new Dictionary<string, string> { { "GoToWork", "Projectiles" } };
 	static readonly Assembly game = Assembly.Load("Assembly-CSharp");
 
 	readonly TextWriter tw;
@@ -46,6 +54,8 @@ public class GamePlayer
 		Runtime.Out = tw;
 		Runtime.SceneFactory = BuildScene;
 		bl_Quit = false;
+		foreach (KeyValuePair<string, string> kv in dt_Carried.Where(kv => !kv.Key.Contains(':')))
+			((GameObject)Resources.Load(kv.Key)).AddComponent(game.GetType(kv.Value));
 		SceneManager.LoadScene("Loading");
 		Frames(3);
 	}
@@ -58,20 +68,23 @@ public class GamePlayer
 		GameObject go_Camera = Runtime.MakePlaceholder("Main Camera");
 		go_Camera.tag = "MainCamera";
 		go_Camera.AddComponent<Camera>();
+		if (dt_SceneRoots.ContainsKey(st_Name)) Runtime.MakePlaceholder(dt_SceneRoots[st_Name]);
 		string st_Manager;
 		Type t = dt_Scenes.TryGetValue(st_Name, out st_Manager) ? game.GetType(st_Manager) : null;
 		if (t == null) { tw.WriteLine("[error] scene " + st_Name + " has no manager script"); return; }
-		Component c = Runtime.MakePlaceholder(st_Manager).AddComponent(t);
+		Component c_Manager = Runtime.MakePlaceholder(st_Manager).AddComponent(t);
+		foreach (KeyValuePair<string, string> kv in dt_Carried.Where(kv => kv.Key.StartsWith(st_Name + ":")))
+			((GameObject)t.GetField(kv.Key.Substring(st_Name.Length + 1)).GetValue(c_Manager)).AddComponent(game.GetType(kv.Value));
 		foreach (KeyValuePair<string, int> kv in dt_SceneRows.Where(kv => kv.Key.StartsWith(st_Manager + ".")))
 		{
 			FieldInfo f = t.GetField(kv.Key.Substring(st_Manager.Length + 1));
-			if (f.GetValue(c) is Transform) ((Transform)f.GetValue(c)).GetChild(kv.Value - 1);
+			if (f.GetValue(c_Manager) is Transform) ((Transform)f.GetValue(c_Manager)).GetChild(kv.Value - 1);
 			else
 			{
-				Array a = (Array)f.GetValue(c), b = Array.CreateInstance(a.GetType().GetElementType(), kv.Value);
+				Array a = (Array)f.GetValue(c_Manager), b = Array.CreateInstance(a.GetType().GetElementType(), kv.Value);
 				Array.Copy(a, b, kv.Value);
 				for (int i = kv.Value; i < a.Length; i++) UnityEngine.Object.Destroy(((Component)a.GetValue(i)).gameObject);
-				f.SetValue(c, b);
+				f.SetValue(c_Manager, b);
 			}
 		}
 	}
