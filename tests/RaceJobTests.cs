@@ -183,12 +183,16 @@ public class RaceJobTests
 		User user = Ready(g, "Lucifer");
 		lock (g.Server.State)
 		{
+			// Strength 60 gives each runner 16 seconds: the relay reaches the boss hall of floor 5.
+			State.Put(user.jo_Data, "it_UserDevilkingStrength", 60);
 			State.Put(user.jo_Data, "it_UserGoToAngelMaxFloor", 40);
 			State.Put(user.jo_Data, "fl_UserGoToAngelMaxDistance", 5000.5);
 		}
 		using LivePlayer p = new LivePlayer(g);
-		p.Do(Then(ToAngelCom, Select(6, 5, 4, 3, 2, 1, 0, -1), new[] { "call PrepareToAngelComManager.OnClickGoToAngelCom", "wait 1" }));
-		Assert.Contains("GoToWorkManager/tf_AngelResult/Child0/Child0 = \"최고기록 - 40층, 5000.5m\"", p.Relay());
+		p.Do(Then(ToAngelCom, Select(-1, 6, 5, 4, 3, 2, 1, 0), new[] { "call PrepareToAngelComManager.OnClickGoToAngelCom", "wait 1" }));
+		string st_Result = p.Relay();
+		Assert.Contains("GoToWorkManager/tf_AngelResult/Child0/Child0 = \"최고기록 - 40층, 5000.5m\"", st_Result);
+		Assert.Contains("GoToWorkManager/tf_AngelResult/Child2 = \"5층, ", st_Result);
 		Assert.Equal(40, State.Num(user.jo_Data, "it_UserGoToAngelMaxFloor"));
 		Assert.Equal(5000.5, (double)State.Get(user.jo_Data, "fl_UserGoToAngelMaxDistance"));
 	}
@@ -228,7 +232,8 @@ public class RaceJobTests
 	}
 
 	/// <summary>The player driven a line at a time, for the tower relay whose floor banners wait for
-	/// their animation events (NextStageControl.CallMakeStage, CallStartRun) while the run is stopped.</summary>
+	/// their animation events (NextStageControl.CallMakeStage, CallStartRun; in a boss hall then
+	/// GoToWorkManager.BossSpeach, BossRun) while the run is stopped.</summary>
 	sealed class LivePlayer : IDisposable
 	{
 		readonly Process p;
@@ -265,7 +270,13 @@ public class RaceJobTests
 				string st = Do("wait 1", "screen");
 				if (st.Contains("tf_AngelResult")) return Do("wait 12", "screen");
 				string st_Now = st.Split('\n').FirstOrDefault(l => l.Contains("tx_Time"));
-				if (st_Now == st_Time && st.Contains("tx_AngelNextStage")) Do("call NextStageControl.CallMakeStage", "wait 1", "call NextStageControl.CallStartRun");
+				if (st_Now == st_Time && st.Contains("tx_AngelNextStage"))
+				{
+					Do("call NextStageControl.CallMakeStage", "wait 1", "call NextStageControl.CallStartRun");
+					// A boss hall (every fifth floor): the zoom's and the boss's transform's events.
+					if (int.Parse(st.Split("tx_AngelNextStage = \"")[1].Split('층')[0].Split(' ')[2]) % 5 == 0)
+						Do("wait 1", "call GoToWorkManager.BossSpeach", "wait 2", "call GoToWorkManager.BossRun");
+				}
 				st_Time = st_Now;
 			}
 			return "";
