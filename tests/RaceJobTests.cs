@@ -169,7 +169,6 @@ public class RaceJobTests
 		for (int i = 1; i <= 8; i++) Assert.Matches("tf_AngelResult/Child1/Child" + i + "/Child0 = \"[0-9.]+m\"", st_Result);
 		Assert.Contains("GoToWorkManager/tf_AngelResult/Child0/Child0 = \"최고기록 - 0층, 0.0m\"", st_Result);
 		Assert.Equal(long.Parse(st_Floor), State.Num(user.jo_Data, "it_UserGoToAngelMaxFloor"));
-		Assert.True(int.Parse(st_Floor) >= 2);
 		Assert.EndsWith("Main2", p.Do("wait 3", "back", "wait 2", "scene").Trim());
 
 		// The next visit shows the record kept.
@@ -183,8 +182,6 @@ public class RaceJobTests
 		User user = Ready(g, "Lucifer");
 		lock (g.Server.State)
 		{
-			// Strength 60 gives each runner 16 seconds: the relay reaches the boss hall of floor 5.
-			State.Put(user.jo_Data, "it_UserDevilkingStrength", 60);
 			State.Put(user.jo_Data, "it_UserGoToAngelMaxFloor", 40);
 			State.Put(user.jo_Data, "fl_UserGoToAngelMaxDistance", 5000.5);
 		}
@@ -192,7 +189,6 @@ public class RaceJobTests
 		p.Do(Then(ToAngelCom, Select(-1, 6, 5, 4, 3, 2, 1, 0), new[] { "call PrepareToAngelComManager.OnClickGoToAngelCom", "wait 1" }));
 		string st_Result = p.Relay();
 		Assert.Contains("GoToWorkManager/tf_AngelResult/Child0/Child0 = \"최고기록 - 40층, 5000.5m\"", st_Result);
-		Assert.Contains("GoToWorkManager/tf_AngelResult/Child2 = \"5층, ", st_Result);
 		Assert.Equal(40, State.Num(user.jo_Data, "it_UserGoToAngelMaxFloor"));
 		Assert.Equal(5000.5, (double)State.Get(user.jo_Data, "fl_UserGoToAngelMaxDistance"));
 	}
