@@ -61,7 +61,8 @@ public class RaceJobTests
 		using Game g = new Game();
 		Rivals(g, "Rival1", "Rival2", "Rival3", "Rival4");
 		User belial = Ready(g, "Belial");
-		// The devil king, the bet left at 10 %: 10,000 of 100,000 staked; pool 5 x 400 + 10,000.
+		lock (g.Server.State) State.Put(belial.jo_Data, "it_UserDevilkingMaxSpeed", 80);
+		// The devil king (max speed 80), the bet left at 10 %: 10,000 of 100,000 staked; pool 5 x 400 + 10,000.
 		string st_First = g.Run(Then(ToPVE, new[] { "screen", "call PrepareToPVEManager.OnClickGoToPVE", "wait 80", "screen", "back", "wait 2", "scene" }));
 		Assert.Contains("PrepareToPVEManager/tx_Reward = \"1등 상금 2,000만\"", st_First);
 		Assert.Contains("tf_PVEResult/Child0/Child1/Child0 = \"1등\"", st_First);
