@@ -48,7 +48,7 @@ namespace GameServer
 
 			RaceBook book = ht_RaceBook.GetOrCreateValue(r.state);
 			List<RaceRecord> al_Rival = book.al_Record.Where(x => x.user != r.user && !x.user.bl_SignedOut)
-				.GroupBy(x => x.user).Select(g => g.Last()).Reverse().ToList();
+				.GroupBy(x => x.user).Select(g => g.Last()).OrderByDescending(x => book.al_Record.IndexOf(x)).ToList();
 			foreach (User other in r.state.al_User.Where(u => u != r.user && !u.bl_SignedOut && u.Name != "" && al_Rival.All(x => x.user != u)))
 			{
 				al_Rival.Add(new RaceRecord { user = other, jo_Your = YourData(other, -1, RunnerStats(other.jo_Data, -1)), fl_Distance = 0f });
@@ -211,7 +211,7 @@ namespace GameServer
 		static void RaceTire(JObject d)
 		{
 			if (State.Num(d, "it_UserFatigue") == 0) State.Put(d, "dt_UserFatigueTime", State.Now());
-			State.AddNum(d, "it_UserFatigue", it_RaceFatigue);
+			State.Put(d, "it_UserFatigue", Math.Min(100, State.Num(d, "it_UserFatigue") + it_RaceFatigue));
 		}
 
 		static JObject RaceChr(JObject d, string st_Key, int it_Idx)
