@@ -26,7 +26,7 @@ namespace GameServer
 
 		static readonly ConditionalWeakTable<State, RaceBook> ht_RaceBook = new ConditionalWeakTable<State, RaceBook>();
 
-		// Each ShopSort the race reads; the bet as the client shows it (3 %, 6 %, 10 % of money).
+		// ShopSort.PVETicket; the bets as the client shows them (3 %, 6 %, 10 % of money); a run's fatigue; the tower's clues.
 		const int it_ShopPVETicket = 6;
 		static readonly int[] it_BetPercentList = { 3, 6, 10 };
 		const int it_RaceFatigue = 10, it_AngelEvidenceCost = 10;
