@@ -30,6 +30,14 @@ public class GamePlayer
 		{ "Prefabs/UIs/BackKey", "BackKeyControl" }, { "Prefabs/UIs/Attendance", "AttendanceControl" },
 		{ "Main2:go_Setup", "SetupControl" }, { "Main2:go_Story/0/2/0/0/0", "StoryItemControl" }
 	};
+	// Rows a scene holds where the code's data must match their number (placeholders would make ten
+	// array elements and no children): the four rivals' panels, the six devil ranks, the devil king and
+	// eight characters; the angel tower's two headers and eight order slots, its eight pickable runners.
+	static readonly Dictionary<string, int> dt_SceneRows = new Dictionary<string, int>
+	{
+		{ "GoToWorkManager.tf_YourDataList", 4 }, { "PrepareToPVEManager.tf_RankList", 6 }, { "PrepareToPVEManager.tf_UserChrRankList", 9 },
+		{ "PrepareToAngelComManager.tf_SelectedList", 10 }, { "PrepareToAngelComManager.tf_SelectList", 8 }
+	};
 	static readonly Assembly game = Assembly.Load("Assembly-CSharp");
 
 	readonly TextWriter tw;
@@ -72,6 +80,18 @@ public class GamePlayer
 			Transform tf = ((GameObject)t.GetField(st_Path[0]).GetValue(c_Manager)).transform;
 			foreach (string st_Child in st_Path.Skip(1)) tf = tf.GetChild(int.Parse(st_Child));
 			tf.gameObject.AddComponent(game.GetType(kv.Value));
+		}
+		foreach (KeyValuePair<string, int> kv in dt_SceneRows.Where(kv => kv.Key.StartsWith(st_Manager + ".")))
+		{
+			FieldInfo f = t.GetField(kv.Key.Substring(st_Manager.Length + 1));
+			if (f.GetValue(c_Manager) is Transform) ((Transform)f.GetValue(c_Manager)).GetChild(kv.Value - 1);
+			else
+			{
+				Array a = (Array)f.GetValue(c_Manager), b = Array.CreateInstance(a.GetType().GetElementType(), kv.Value);
+				Array.Copy(a, b, kv.Value);
+				for (int i = kv.Value; i < a.Length; i++) UnityEngine.Object.Destroy(((Component)a.GetValue(i)).gameObject);
+				f.SetValue(c_Manager, b);
+			}
 		}
 	}
 
