@@ -170,6 +170,19 @@ public class RunJobTests
 	}
 
 	[Fact]
+	public void J59_J47_TheRunToRankFiveAt800LeavesTheStoryCompanySoTheFoundingMakesACeo()
+	{
+		using Game g = new Game();
+		User user = Player(g, "Founder", 5, 700, 800, ("it_UserDevilkingMaxSpeed", 60), ("it_UserDevilkingFury", 1900), ("it_UserDevilkingPower", 400));
+		string st = g.Run(Then(ToWork, Keep(30, true), NextStage, Keep(30, true), NextStage, new[] { "wait 1" }, BossShow, Keep(16, true), new[] { "wait 8" }, Collect,
+			new[] { "call DialogControl.OnClickQuizAnswer 2", "wait 2", "call PopupControl.OnClickAction", "wait 3", "call MainManager.OnClickSceneLoad ComEdit", "wait 1", "call ComEditManager.OnClickFunction", "set ComEditManager.if_ComName.text Hellfire",
+				"call ComEditManager.OnClickComMake", "wait 1", "scene" }));
+		Assert.EndsWith("ComEdit", st.Trim());
+		Assert.Equal(-1, Num(g, user, "it_UserDevilkingRank"));
+		lock (g.Server.State) Assert.Equal("Hellfire", (string)((JArray)State.Get(user.jo_Data, "ja_ComList")).Single()["st_ComName"]);
+	}
+
+	[Fact]
 	public void J60_TimeOutOffersTheTimeMachineByAdOrEndsTheRun()
 	{
 		using Game g = new Game();

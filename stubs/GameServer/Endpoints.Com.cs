@@ -26,8 +26,6 @@ namespace GameServer
 			JArray ja_Com = ComList(r.Data);
 			int it_ComPos = r.I("it_ComPos");
 			bool bl_Promotion = State.Num(r.Data, "it_UserDevilkingRank") == 5 && State.Num(r.Data, "it_UserDevilkingEXE") == 800;
-			// the new CEO leaves the story company (a CEO's PrepareToWork has no pay by rank for it)
-			if (bl_Promotion) foreach (JToken jt in ja_Com.Where(j => (int)j["it_ComSort"] == -1).ToList()) jt.Remove();
 			if (ja_Com.Count >= 4 || it_ComPos < 0 || it_ComPos > 3 || ja_Com.Any(j => (int)j["it_ComPos"] == it_ComPos))
 			{
 				return new Reply(Codes.FULL, "Com Full").Add("ja_ComList", ja_Com.DeepClone());

@@ -264,6 +264,8 @@ namespace GameServer
 			int it_Rank = (int)State.Num(d, "it_UserDevilkingRank"), it_Max = it_Rank == -1 ? (int)State.Num(d, "it_UserDevilkingMaxEXE") : Bar(d);
 			long lg_EXE = State.AddNum(d, "it_UserDevilkingEXE", 100);
 			if (it_Rank == 5) State.Put(d, "it_UserDevilkingEXE", lg_EXE = Math.Min(lg_EXE, 800));
+			// as the result screen does at rank 5 / 800 EXE: the story company is left, the next company is his own
+			if (it_Rank == 5 && lg_EXE == 800) foreach (JToken jt in ComList(d).Where(j => (int)j["it_ComSort"] == -1).ToList()) jt.Remove();
 			reply.Add("it_UserDevilkingLevelUp", lg_EXE >= it_Max && it_Rank != 5 ? 1 : 0);
 			if (lg_EXE < it_Max || it_Rank == 5) return;
 			State.AddNum(d, "it_UserDevilGold", it_RunLevelUpDevilGold);

@@ -9,17 +9,6 @@ namespace GameServer
 {
 	public static partial class Endpoints
 	{
-		// Posted by the client but not served here (game balance or friend data the stand-in lacks):
-		// a valid envelope with ERROR, which their handlers take without harm.
-		public static readonly string[] st_NotServedList = {
-			"CardSelect_v5", "ChrInitialize_v2", "ChrReinforce_v3", "ChrBuffReceive", "SkinSelect", "SkinBuy", "ChrActive_v2",
-			"WeaponSelect", "WeaponReinforce", "WeaponCompose_v2", "WeaponDecompose", "AchieveReward", "CooperationList",
-			"ComInsentive_v4", "ComBoost", "ComUpgrade", "ComMake", "ComSell_v3", "ComMove", "ComChrSet", "GoToWork",
-			"GoToWorkNPC", "GoToWorkTaxi", "GoToWorkResultTaxi", "GoToPVE_v2", "GoToAngelCom", "GoToWorkResult_v5",
-			"GoToPVEResult_v2", "GoToAngelComResult", "QuizAnswer", "RankingInitial_v2", "RankingAll", "RankingApprovalAdd_v2",
-			"FriendData", "FriendRequest", "FriendAccept", "FriendReject", "FriendRemove", "FriendHide", "CooperationComList",
-			"CooperationReject" };
-
 		static readonly string[] st_NotifKeyList = {
 			"it_NotifChrPresentCount", "it_NotifChrRefreshCount", "it_NotifChrReinforceCount", "it_NotifComBoostCount",
 			"it_NotifDevilkingSkillIdx", "it_NotifFatigueRecoveryCount", "dt_NotifRankingReward", "st_NotifComCooperationReqList",

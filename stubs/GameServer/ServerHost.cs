@@ -70,7 +70,7 @@ namespace GameServer
 		Reply Dispatch(Req req)
 		{
 			MethodInfo methodInfo = typeof(Endpoints).GetMethod(req.st_Endpoint, BindingFlags.Public | BindingFlags.Static);
-			if (methodInfo == null) return new Reply(Codes.ERROR, Endpoints.st_NotServedList.Contains(req.st_Endpoint) ? "Not Served" : "Endpoint Not Exists");
+			if (methodInfo == null) return new Reply(Codes.ERROR, "Endpoint Not Exists");
 			lock (State)
 			{
 				req.user = State.ByToken(req.S("st_UserToken"));
