@@ -155,14 +155,7 @@ namespace GameServer
 			}
 
 			Reply reply = new Reply();
-			if (State.Date(r.Data, "dt_UserDailyMissionTime").AddHours(9).Date < DateTime.UtcNow.AddHours(9).Date)
-			{
-				foreach (string st in new[] { "Run", "Combo", "PVE", "RuleTheWorld", "Insentive" }) State.Put(r.Data, "it_UserDailyMission" + st, 0);
-				State.Put(r.Data, "it_UserDailyMissionIdx", -1);
-				State.Put(r.Data, "dt_UserDailyMissionTime", State.Now());
-				Copy(reply, r.Data, "dt_UserDailyMissionTime", "it_UserDailyMissionRun", "it_UserDailyMissionCombo", "it_UserDailyMissionPVE",
-					"it_UserDailyMissionRuleTheWorld", "it_UserDailyMissionIdx");
-			}
+			MissionDay(r.Data, reply);
 			State.AddNum(r.Data, "it_UserDailyMissionInsentive", 1);
 			if (it_Use == 1) State.SetShopCount(r.Data, it_ShopTimeMachineTicket, it_Ticket - 1);
 			long lg_Incentive = (long)jo_Com["lg_ComPay"];

@@ -117,14 +117,7 @@ namespace GameServer
 			book.al_Record.Add(new RaceRecord { user = r.user, jo_Your = jo_Your, fl_Distance = fl_Distance });
 
 			Reply reply = new Reply();
-			if (State.Date(d, "dt_UserDailyMissionTime").AddHours(9).Date < DateTime.UtcNow.AddHours(9).Date)
-			{
-				foreach (string st in new[] { "Run", "Combo", "PVE", "RuleTheWorld", "Insentive" }) State.Put(d, "it_UserDailyMission" + st, 0);
-				State.Put(d, "it_UserDailyMissionIdx", -1);
-				State.Put(d, "dt_UserDailyMissionTime", State.Now());
-				Copy(reply, d, "dt_UserDailyMissionTime", "it_UserDailyMissionRun", "it_UserDailyMissionCombo", "it_UserDailyMissionRuleTheWorld",
-					"it_UserDailyMissionInsentive", "it_UserDailyMissionIdx");
-			}
+			MissionDay(d, reply);
 			State.AddNum(d, "it_UserDailyMissionPVE", 1);
 			return Copy(reply, d, "it_UserDailyMissionPVE", "dt_UserPVETime", "db_UserDevilPoint", "it_UserDevilRank", "lg_UserMoney")
 				.Add("it_ChrIdx", entry.it_ChrIdx).Add("db_UserChrDevilPoint", db_ChrPoint).Add("it_UserChrDevilRank", jo_ChrRank["it_UserChrDevilRank"])

@@ -188,13 +188,7 @@ namespace GameServer
 			Promote(r, reply);
 
 			// a new day (Korean time) starts the daily missions over, as DailyMission does
-			if (State.Date(d, "dt_UserDailyMissionTime").AddHours(9).Date < DateTime.UtcNow.AddHours(9).Date)
-			{
-				foreach (string st in new[] { "Run", "Combo", "PVE", "RuleTheWorld", "Insentive" }) State.Put(d, "it_UserDailyMission" + st, 0);
-				State.Put(d, "it_UserDailyMissionIdx", -1);
-				State.Put(d, "dt_UserDailyMissionTime", State.Now());
-				Copy(reply, d, "dt_UserDailyMissionTime", "it_UserDailyMissionPVE", "it_UserDailyMissionRuleTheWorld", "it_UserDailyMissionInsentive", "it_UserDailyMissionIdx");
-			}
+			MissionDay(d, reply);
 			State.AddNum(d, "it_UserDailyMissionRun", 1);
 			State.Put(d, "it_UserDailyMissionCombo", Math.Max(State.Num(d, "it_UserDailyMissionCombo"), it_Combo));
 			if ((int)jo_Run["it_BossSort"] == 5) State.AddNum(d, "it_UserDomperignonCount", 1);

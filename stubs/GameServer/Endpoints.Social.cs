@@ -237,14 +237,7 @@ namespace GameServer
 			State.AddNum(r.Data, "lg_UserMoney", -lg_Money);
 
 			Reply reply = new Reply();
-			if (State.Date(r.Data, "dt_UserDailyMissionTime").AddHours(9).Date < DateTime.UtcNow.AddHours(9).Date)
-			{
-				foreach (string st in new[] { "Run", "Combo", "PVE", "RuleTheWorld", "Insentive" }) State.Put(r.Data, "it_UserDailyMission" + st, 0);
-				State.Put(r.Data, "it_UserDailyMissionIdx", -1);
-				State.Put(r.Data, "dt_UserDailyMissionTime", State.Now());
-				Copy(reply, r.Data, "dt_UserDailyMissionTime", "it_UserDailyMissionRun", "it_UserDailyMissionCombo", "it_UserDailyMissionPVE",
-					"it_UserDailyMissionInsentive", "it_UserDailyMissionIdx");
-			}
+			MissionDay(r.Data, reply);
 			State.AddNum(r.Data, "it_UserDailyMissionRuleTheWorld", 1);
 			State.AddNum(r.Data, "it_UserRuleTheWorldCount", 1);
 

@@ -116,15 +116,7 @@ namespace GameServer
 		public static Reply DailyMission(Req r)
 		{
 			Reply reply = new Reply();
-			DateTime dt_KoreaNow = DateTime.UtcNow.AddHours(9);
-			if (State.Date(r.Data, "dt_UserDailyMissionTime").AddHours(9).Date < dt_KoreaNow.Date)
-			{
-				foreach (string st in new[] { "Run", "Combo", "PVE", "RuleTheWorld", "Insentive" }) State.Put(r.Data, "it_UserDailyMission" + st, 0);
-				State.Put(r.Data, "it_UserDailyMissionIdx", -1);
-				State.Put(r.Data, "dt_UserDailyMissionTime", State.Now());
-				Copy(reply, r.Data, "dt_UserDailyMissionTime", "it_UserDailyMissionRun", "it_UserDailyMissionCombo", "it_UserDailyMissionPVE",
-					"it_UserDailyMissionRuleTheWorld", "it_UserDailyMissionInsentive");
-			}
+			MissionDay(r.Data, reply);
 			long lg_Run = State.Num(r.Data, "it_UserDailyMissionRun"), lg_Combo = State.Num(r.Data, "it_UserDailyMissionCombo");
 			int it_Success = -1 + (lg_Run >= 10 ? 1 : 0) + (lg_Run >= 30 ? 1 : 0) + (lg_Combo >= 10 ? 1 : 0) + (lg_Combo >= 25 ? 1 : 0)
 				+ (State.Num(r.Data, "it_UserDailyMissionPVE") >= 5 ? 1 : 0) + (State.Num(r.Data, "it_UserDailyMissionRuleTheWorld") >= 1 ? 1 : 0)
@@ -347,6 +339,17 @@ namespace GameServer
 				if (jt != null) reply.Data[st_Key] = jt.DeepClone();
 			}
 			return reply;
+		}
+
+		/// <summary>A new Korean day starts the daily missions over; the reply tells the client.</summary>
+		static void MissionDay(JObject d, Reply reply)
+		{
+			if (State.Date(d, "dt_UserDailyMissionTime").AddHours(9).Date >= DateTime.UtcNow.AddHours(9).Date) return;
+			foreach (string st in new[] { "Run", "Combo", "PVE", "RuleTheWorld", "Insentive" }) State.Put(d, "it_UserDailyMission" + st, 0);
+			State.Put(d, "it_UserDailyMissionIdx", -1);
+			State.Put(d, "dt_UserDailyMissionTime", State.Now());
+			Copy(reply, d, "dt_UserDailyMissionTime", "it_UserDailyMissionRun", "it_UserDailyMissionCombo", "it_UserDailyMissionPVE",
+				"it_UserDailyMissionRuleTheWorld", "it_UserDailyMissionInsentive", "it_UserDailyMissionIdx");
 		}
 
 		static JObject NotifData(JObject jo_Data)
