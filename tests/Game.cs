@@ -26,6 +26,7 @@ public sealed class Game : IDisposable
 		psi.Environment["GAME_SERVER_URL"] = Server.Url;
 		psi.Environment["PLAYER_DATA_DIR"] = DataDir;
 		psi.Environment["LANG"] = "ko_KR.UTF-8";
+		psi.Environment["PLAYER_SEED"] = "1";
 		using Process p = Process.Start(psi);
 		var err = p.StandardError.ReadToEndAsync();
 		string output = p.StandardOutput.ReadToEnd();

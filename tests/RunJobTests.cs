@@ -86,7 +86,7 @@ public class RunJobTests
 		using Game g = new Game();
 		User user = Player(g, "Worker", 1, 0, 400, ("it_UserDevilkingMaxSpeed", 60), ("lg_UserMoney", 1000L));
 		string st = g.Run(Then(ToWork, new[] { "call GoToWorkManager.OnClickMoveUp", "wait 2", "call GoToWorkManager.OnClickMoveDown" },
-			Keep(30), NextStage, Keep(30), NextStage, Keep(30), Collect, new[] { "screen" }));
+			Keep(48), NextStage, Keep(48), NextStage, Keep(48), Collect, new[] { "screen" }));
 		string[] st_Screens = st.Split("scene: ");
 		string st_Result = st_Screens[1];
 		Assert.Contains(Word("마왕 성장 ") + "25.0000%", st_Result);
@@ -124,7 +124,7 @@ public class RunJobTests
 		User user = Player(g, "Ceo", -1, 0, 1000, ("ja_ComList", new JArray(jo_Com)), ("ja_UserChrList", new JArray(jo_Chr)), ("lg_UserMoney", 1000L));
 		string st = g.Run(Then(new[] { "call LoadingManager.OnClickLoginGuest", "wait 1", "call MainManager.OnClickSceneLoad PrepareToWork", "wait 1",
 			"call PrepareToWorkManager.OnClickCom", "wait 1", "call PrepareToWorkManager.OnClickChrSelect 1", "wait 8" },
-			Keep(30, true), NextStage, Keep(30, true), NextStage, Keep(30, true), Collect, new[] { "screen" }));
+			Keep(48, true), NextStage, Keep(48, true), NextStage, Keep(48, true), Collect, new[] { "screen" }));
 		string st_Result = st.Split("scene: ")[1];
 		Assert.Contains("GoToWorkManager/tx_Name = \"" + Params.getChrName(Params.ChrSort.Dracula) + "\"", st_Result);
 		Assert.Contains("BuffItem(Clone) = \"" + Word("마왕군 경력 합 ") + "3 +3%\"", st_Result);
@@ -149,7 +149,7 @@ public class RunJobTests
 		// rank 1 at 300 of 400: the run that fills the bar has the boss (the Dragon, DragonControl) on the third stage
 		// (high fury: a long fever carries the runner through a stage of falling rocks)
 		User strong = Player(g, "Strong", 1, 300, 400, ("it_UserDevilkingMaxSpeed", 60), ("it_UserDevilkingFury", 1900), ("it_UserDevilkingPower", 400));
-		string st_Strong = g.Run(Then(ToWork, Keep(30, true), NextStage, Keep(30, true), NextStage, new[] { "wait 1" }, BossShow,
+		string st_Strong = g.Run(Then(ToWork, Keep(48, true), NextStage, Keep(48, true), NextStage, new[] { "wait 1" }, BossShow,
 			new[] { "wait 6", "screen" }, Keep(10, true), Collect, new[] { "screen" }));
 		// HP 500 less 100 + power a hit: one hit at power 400
 		Assert.Contains("GoToWorkManager/tf_ResultNew/Child5", st_Strong.Split("scene: ")[1]);
@@ -161,7 +161,7 @@ public class RunJobTests
 
 		g.NewDevice();
 		User weak = Player(g, "Weak", 1, 300, 400, ("it_UserDevilkingMaxSpeed", 60), ("it_UserDevilkingFury", 1900));
-		string st_Weak = g.Run(Then(ToWork, Keep(30, true), NextStage, Keep(30, true), NextStage, new[] { "wait 1" }, BossShow,
+		string st_Weak = g.Run(Then(ToWork, Keep(48, true), NextStage, Keep(48, true), NextStage, new[] { "wait 1" }, BossShow,
 			new[] { "wait 6", "screen" }, Keep(40, true), new[] { "screen" }));
 		// five hits at power 100, the boss knocked 20 units on each time
 		Assert.DoesNotContain("GoToWorkManager/tf_ResultNew/Child5", st_Weak.Split("scene: ")[1]);
@@ -174,7 +174,7 @@ public class RunJobTests
 	{
 		using Game g = new Game();
 		User user = Player(g, "Founder", 5, 700, 800, ("it_UserDevilkingMaxSpeed", 60), ("it_UserDevilkingFury", 1900), ("it_UserDevilkingPower", 400));
-		string st = g.Run(Then(ToWork, Keep(30, true), NextStage, Keep(30, true), NextStage, new[] { "wait 1" }, BossShow, Keep(16, true), new[] { "wait 8" }, Collect,
+		string st = g.Run(Then(ToWork, Keep(48, true), NextStage, Keep(48, true), NextStage, new[] { "wait 1" }, BossShow, Keep(16, true), new[] { "wait 8" }, Collect,
 			new[] { "call DialogControl.OnClickQuizAnswer 2", "wait 2", "call PopupControl.OnClickAction", "wait 3", "call MainManager.OnClickSceneLoad ComEdit", "wait 1", "call ComEditManager.OnClickFunction", "set ComEditManager.if_ComName.text Hellfire",
 				"call ComEditManager.OnClickComMake", "wait 1", "scene" }));
 		Assert.EndsWith("ComEdit", st.Trim());
@@ -259,7 +259,7 @@ public class RunJobTests
 		using Game g = new Game();
 		// rank 2 at 700 of 800: the boss run promotes to rank 3, then the quiz (question 0, answer 2)
 		User user = Player(g, "Quizzer", 2, 700, 800, ("it_UserDevilkingMaxSpeed", 60), ("it_UserDevilkingFury", 1900), ("it_UserDevilkingPower", 400));
-		string st = g.Run(Then(ToWork, Keep(30, true), NextStage, Keep(30, true), NextStage, new[] { "wait 1" }, BossShow, Keep(20, true), Collect,
+		string st = g.Run(Then(ToWork, Keep(48, true), NextStage, Keep(48, true), NextStage, new[] { "wait 1" }, BossShow, Keep(20, true), Collect,
 			new[] { "screen", "call DialogControl.OnClickQuizAnswer 2", "wait 2", "screen", "call DialogControl.OnClickQuizAnswer 2", "wait 2", "screen",
 			"call PopupControl.OnClickAction", "wait 3", "scene" }));
 		string[] st_Screens = st.Split("scene: ");
