@@ -121,8 +121,7 @@ namespace GameServer
 			{
 				return new Reply(Codes.FAIL, "SkinBuy Not Now");
 			}
-			JArray ja_Skin = State.Get(r.Data, "ja_UserSkinList") as JArray;
-			if (ja_Skin == null) State.Put(r.Data, "ja_UserSkinList", ja_Skin = new JArray());
+			JArray ja_Skin = State.List(r.Data, "ja_UserSkinList");
 			if (ja_Skin.Any(j => (int)j == it_ShopIdx)) return new Reply(Codes.ALREADY, "Skin Already");
 			string st_Key = bl_Gold ? "it_UserDevilGold" : "it_UserSkinPiece";
 			if (State.Num(r.Data, st_Key) < it_Price) return Copy(new Reply(Codes.LACK, "Asset Lack"), r.Data, st_Key);
@@ -266,8 +265,7 @@ namespace GameServer
 		/// <summary>A record for a character not yet recruited: level 1, all tries, the devil king's base stats.</summary>
 		static JObject NewChr(JObject jo_Data, int it_ChrIdx)
 		{
-			JArray ja = State.Get(jo_Data, "ja_UserChrList") as JArray;
-			if (ja == null) State.Put(jo_Data, "ja_UserChrList", ja = new JArray());
+			JArray ja = State.List(jo_Data, "ja_UserChrList");
 			JObject jo = JObject.FromObject(new
 			{
 				it_UserChrIdx = ja.Select(j => (int)j["it_UserChrIdx"]).DefaultIfEmpty(0).Max() + 1, it_ChrIdx, it_UserChrActive = 0,
@@ -317,12 +315,7 @@ namespace GameServer
 
 		static int SkinShopIdx(int it_ChrIdx, int it_SkinIdx) { return (it_ChrIdx + 11) * 100 + it_SkinIdx; }
 
-		static JArray Weapons(JObject jo_Data)
-		{
-			JArray ja = State.Get(jo_Data, "ja_WeaponList") as JArray;
-			if (ja == null) State.Put(jo_Data, "ja_WeaponList", ja = new JArray());
-			return ja;
-		}
+		static JArray Weapons(JObject jo_Data) { return State.List(jo_Data, "ja_WeaponList"); }
 
 		static JObject Weapon(JObject jo_Data, int it_WeaponIdx)
 		{

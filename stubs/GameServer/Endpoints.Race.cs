@@ -240,7 +240,7 @@ namespace GameServer
 				foreach (string st in st_StatList) jo["it_User" + st] = State.Num(jo_Chr, "it_Chr" + st) + State.Num(jo_Chr, "it_UserChrAdd" + st);
 				it_WeaponIdx = (int)State.Num(jo_Chr, "it_UserChrWeaponIdx");
 			}
-			JObject jo_Weapon = (State.Get(d, "ja_WeaponList") as JArray ?? new JArray()).OfType<JObject>().FirstOrDefault(j => (int)j["it_WeaponIdx"] == it_WeaponIdx);
+			JObject jo_Weapon = Weapon(d, it_WeaponIdx);
 			if (jo_Weapon != null)
 			{
 				foreach (string st in new[] { "Fury", "Lucky", "Strength", "Power" }) jo["it_User" + st] = (long)jo["it_User" + st] + State.Num(jo_Weapon, "it_Weapon" + st);

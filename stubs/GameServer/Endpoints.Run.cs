@@ -305,12 +305,7 @@ namespace GameServer
 
 		const int it_ShopTimeMachineTicket = 3;    // Params.ShopSort.TimeMachineTicket
 
-		static JArray ComList(JObject jo_Data)
-		{
-			JArray ja = State.Get(jo_Data, "ja_ComList") as JArray;
-			if (ja == null) State.Put(jo_Data, "ja_ComList", ja = new JArray());
-			return ja;
-		}
+		static JArray ComList(JObject jo_Data) { return State.List(jo_Data, "ja_ComList"); }
 
 		static JObject UserChr(JObject jo_Data, int it_UserChrIdx)
 		{

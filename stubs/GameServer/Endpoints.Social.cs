@@ -527,8 +527,7 @@ namespace GameServer
 
 		static void Partner(JObject d, User partner)
 		{
-			JArray ja_Co = State.Get(d, "ja_CooperationList") as JArray;
-			if (ja_Co == null) State.Put(d, "ja_CooperationList", ja_Co = new JArray());
+			JArray ja_Co = State.List(d, "ja_CooperationList");
 			JToken jt_Com = (State.Get(d, "ja_ComList") as JArray ?? new JArray()).OrderBy(j => (int)j["it_ComPos"])
 				.FirstOrDefault(j => !ja_Co.Any(x => (int)x["it_ComIdx"] == (int)j["it_ComIdx"]));
 			if (jt_Com == null) return;

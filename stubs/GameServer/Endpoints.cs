@@ -359,12 +359,7 @@ namespace GameServer
 			return jo;
 		}
 
-		static JArray EventArray(JObject jo_Data)
-		{
-			JArray ja = State.Get(jo_Data, "ja_EventList") as JArray;
-			if (ja == null) State.Put(jo_Data, "ja_EventList", ja = new JArray());
-			return ja;
-		}
+		static JArray EventArray(JObject jo_Data) { return State.List(jo_Data, "ja_EventList"); }
 
 		static long OnSale(JObject jo, string st_Sale, string st_Start, string st_Finish)
 		{
@@ -407,8 +402,7 @@ namespace GameServer
 			}
 			else if (it_Code / 100 == 2)
 			{
-				JArray ja_Weapon = State.Get(d, "ja_WeaponList") as JArray;
-				if (ja_Weapon == null) State.Put(d, "ja_WeaponList", ja_Weapon = new JArray());
+				JArray ja_Weapon = Weapons(d);
 				for (int i = 0; i < lg_Count; i++)
 				{
 					int it_WeaponIdx = ja_Weapon.Select(j => (int)j["it_WeaponIdx"]).DefaultIfEmpty(-1).Max() + 1;

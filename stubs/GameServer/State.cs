@@ -94,12 +94,15 @@ namespace GameServer
 			return lg_Value;
 		}
 
-		public static JArray ShopList(JObject jo_Data)
+		/// <summary>The list under that key, made empty first where the data has none.</summary>
+		public static JArray List(JObject jo_Data, string st_Key)
 		{
-			JArray ja = Get(jo_Data, "ja_UserShopList") as JArray;
-			if (ja == null) Put(jo_Data, "ja_UserShopList", ja = new JArray());
+			JArray ja = Get(jo_Data, st_Key) as JArray;
+			if (ja == null) Put(jo_Data, st_Key, ja = new JArray());
 			return ja;
 		}
+
+		public static JArray ShopList(JObject jo_Data) { return List(jo_Data, "ja_UserShopList"); }
 		public static int ShopCount(JObject jo_Data, int it_ShopIdx)
 		{
 			JToken jt = ShopList(jo_Data).FirstOrDefault(j => (int)j["it_ShopIdx"] == it_ShopIdx);
