@@ -140,10 +140,13 @@ public class LoadingJobTests
 		string st_Out = g.Run("call LoadingManager.OnClickLoginGuest", "wait 1",
 			"push it_PushSort=1 title=Sale body=Today st_PushSubSort=1 st_PushSubCount=100 dt_PushStartTime= dt_PushFinishTime=", "wait 1", "screen",
 			"call PushControl.OnClickAction", "call PushControl.Close", "wait 1", "scene",
+			// the stored push shows again when Main2 loads next
+			"call MainManager.OnClickSceneLoad Profile", "wait 1", "call ProfileManager.OnClickBack", "wait 1", "screen",
 			"push it_PushSort=-1 st_Sort=FriendRequest st_NotifFriendReqList=7 title=Friend body=Request", "wait 1",
+			"call MainManager.OnClickSceneLoad Profile", "wait 1", "call ProfileManager.OnClickBack", "wait 1",
 			"call PushControl.OnClickAction", "wait 1", "scene");
 		Assert.Contains("scene: Main2", st_Out);
-		Assert.Contains("= \"Sale\"", st_Out);
+		Assert.Equal(2, st_Out.Split("tx_PushTitle = \"Sale\"").Length - 1);
 		Assert.Contains("[panel] MainManager/go_NotifEeventRefresh", st_Out);
 		Assert.Contains("\nMain2\n", st_Out.Replace("\r", ""));
 		Assert.EndsWith("Friend", st_Out.Trim());

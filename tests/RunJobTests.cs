@@ -121,18 +121,27 @@ public class RunJobTests
 			it_UserChrBuffCount = 2, dt_UserChrBuffTime = "", dt_UserChrRefreshTime = State.Now(), it_UserChrRunCount = 0, it_ChrMaxSpeed = 60, it_ChrAccel = 40,
 			it_ChrMana = 20, it_ChrFury = 1900, it_ChrLucky = 0, it_ChrStrength = 0, it_ChrPower = 0, it_ChrSkillIdx = 1
 		});
-		User user = Player(g, "Ceo", -1, 0, 1000, ("ja_ComList", new JArray(jo_Com)), ("ja_UserChrList", new JArray(jo_Chr)), ("lg_UserMoney", 1000L));
-		string st = g.Run(Then(new[] { "call LoadingManager.OnClickLoginGuest", "wait 1", "call MainManager.OnClickSceneLoad PrepareToWork", "wait 1",
-			"call PrepareToWorkManager.OnClickCom", "wait 1", "call PrepareToWorkManager.OnClickChrSelect 1", "wait 8" },
-			Keep(48, true), NextStage, Keep(48, true), NextStage, Keep(48, true), Collect, new[] { "screen" }));
+		// in cooperation with a devil king of fame 5 (+30 %), a work buff mail of 15 % running (and one ended), another
+		// user's conqueror buff hour running (+10 %)
+		string st_Mail = "{\"it_EventSort\": 4, \"st_EventSubSort\": \"0\", \"st_EventSubCount\": \"15\", \"dt_EventStartTime\": \"2025-01-01 00:00:00\", \"dt_EventFinishTime\": \"";
+		JArray ja_Mail = JArray.Parse("[" + st_Mail + "2099-01-01 00:00:00\"}, " + st_Mail + "2025-01-02 00:00:00\"}]");
+		User user = Player(g, "Ceo", -1, 0, 1000, ("ja_ComList", new JArray(jo_Com)), ("ja_UserChrList", new JArray(jo_Chr)), ("lg_UserMoney", 1000L),
+			("ja_CooperationList", JArray.Parse("[{\"it_ComIdx\": 1, \"st_UserDevilkingName\": \"Astaroth\", \"it_UserDevilkingFame\": 5}]")), ("ja_EventList", ja_Mail));
+		lock (g.Server.State) State.Put(g.Server.State.AddUser(null).jo_Data, "dt_RuleTheWorldBuffTime", State.Now());
+		string[] ToCom = { "call LoadingManager.OnClickLoginGuest", "wait 1", "call MainManager.OnClickSceneLoad PrepareToWork", "wait 1",
+			"call PrepareToWorkManager.OnClickCom", "wait 1", "call PrepareToWorkManager.OnClickChrSelect 1", "wait 8" };
+		string st = g.Run(Then(ToCom, Keep(48, true), NextStage, Keep(48, true), NextStage, Keep(48, true), Collect, new[] { "screen" }));
 		string st_Result = st.Split("scene: ")[1];
 		Assert.Contains("GoToWorkManager/tx_Name = \"" + Params.getChrName(Params.ChrSort.Dracula) + "\"", st_Result);
 		Assert.Contains("BuffItem(Clone) = \"" + Word("마왕군 경력 합 ") + "3 +3%\"", st_Result);
 		Assert.Contains("BuffItem(Clone) = \"" + Word("마왕군 특수 버프 합 ") + "3%\"", st_Result);
+		Assert.Contains("BuffItem(Clone) = \"" + Word("협력 마왕 명성 ") + "5 +30%\"", st_Result);
+		Assert.Contains("BuffItem(Clone) = \"" + Word("정복자 버프 +") + "10%\"", st_Result);
+		Assert.Contains("BuffItem(Clone) = \"" + Word("이벤트 버프 +") + "15%\"", st_Result);
 		Assert.Contains("tf_ResultNew/Child4/Child1 = \"" + Params.getChrName(Params.ChrSort.Dracula) + Word(" 경력 ") + "3\"", st_Result);
 		long lg_Salary = Shown(st_Result, "tf_ResultNew/Child5");
 		Assert.Equal(1000 + lg_Salary + Shown(st_Result, "tf_ResultNew/Child7") + Shown(st_Result, "tf_ResultNew/Child8"), Num(g, user, "lg_UserMoney"));
-		Assert.True(lg_Salary >= 530);
+		Assert.True(lg_Salary >= 805);
 		JObject jo_ComNow = (JObject)((JArray)State.Get(user.jo_Data, "ja_ComList"))[0], jo_ChrNow = (JObject)((JArray)State.Get(user.jo_Data, "ja_UserChrList"))[0];
 		Assert.True((long)jo_ComNow["lg_ComCurrentSize"] >= 10);
 		Assert.Equal(1, (int)jo_ComNow["it_ComPlayCount"]);
@@ -140,6 +149,13 @@ public class RunJobTests
 		Assert.Equal(1, (int)jo_ChrNow["it_UserChrRunCount"]);
 		Assert.Equal(100, (int)jo_ChrNow["it_UserChrExe"]);
 		Assert.StartsWith("Main2", st.Split("scene: ").Last());
+
+		// within 24 h of a time-zone change no buff of the hour, the mailbox or the cooperation counts
+		lock (g.Server.State) State.Put(user.jo_Data, "dt_TimeZoneChangeTime", State.Now());
+		string st_Moved = g.Run(Then(ToCom, Keep(48, true), NextStage, Keep(48, true), NextStage, Keep(48, true), new[] { "screen" })).Split("scene: ")[1];
+		Assert.Contains("BuffItem(Clone) = \"" + Word("협력 마왕 명성 ") + "0 +0%\"", st_Moved);
+		Assert.DoesNotContain(Word("정복자 버프 +"), st_Moved);
+		Assert.DoesNotContain(Word("이벤트 버프 +"), st_Moved);
 	}
 
 	[Fact]

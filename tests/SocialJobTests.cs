@@ -208,7 +208,7 @@ public class SocialJobTests
 	{
 		using Game g = new Game();
 		User user = Player(g, "Zepar", out string a, 1000);
-		Player(g, "Furfur", out string b, 100);
+		User furfur = Player(g, "Furfur", out string b, 100);
 		As(g, a, Open("RuleTheWorld"), "call RuleTheWorldManager.OnClickArea 2", "wait 1", Invest);
 		As(g, b, Open("RuleTheWorld"), "call RuleTheWorldManager.OnClickArea 2", "wait 1", Invest);
 		lock (g.Server.State) Endpoints.Social(g.Server.State).dt_WeekBegin -= TimeSpan.FromDays(7);
@@ -228,8 +228,13 @@ public class SocialJobTests
 		// the second place reads its place; neither sees the result twice
 		string st_Second = As(g, b, Open("RuleTheWorld"), "screen");
 		Assert.Contains(Text("Furfur 마왕님은\r\n2 등을 하셨습니다"), st_Second);
-		Assert.DoesNotContain("go_RankingReward", As(g, a, Open("RuleTheWorld"), "screen"));
+		// the winner may use the conqueror's buff now (J17)
+		string[] st_Again = As(g, a, "screen", "call MainManager.OnClickRuleTheWorldBoost", "call PopupControl.OnClickAction", "wait 1", Open("RuleTheWorld"), "screen").Split("scene: RuleTheWorld");
+		Assert.Contains("[button] MainManager/go_RuleTheWorldBuff", st_Again[0]);
+		Assert.DoesNotContain("go_RankingReward", st_Again[1]);
 		Assert.Equal(1, State.ShopCount(user.jo_Data, 1));
+		Assert.NotEqual(DateTime.MinValue, State.Date(user.jo_Data, "dt_RuleTheWorldBuffTime"));
+		Assert.Equal(2, State.Num(furfur.jo_Data, "it_PreUserRank"));
 	}
 	#endregion
 

@@ -19,6 +19,7 @@ namespace GameServer
 		const float fl_StartTime = 80f;
 		const int it_MapCount = 4;
 		static readonly int[] it_NPCMoneyList = { 100, 200, 300, 400, 500, 600 };   // Params.it_NPCMoneyList (만)
+		const int it_ConquerorBuff = 10;    // % of every run while the conqueror's buff hour runs (a plain choice)
 
 		#region G. Going to work
 		/// <summary>A run for one of the user's companies: it_ComChr 0 the devil king, 1/2 the character in that
@@ -111,7 +112,8 @@ namespace GameServer
 		/// <summary>The result of a run started under st_SecretKey (ERROR for an unknown or used key). Time machine
 		/// tickets used are taken (NOT_EXISTS when none is left). A run with time left (the time given —
 		/// 80 s and 10 s for each time machine picked up, ticket or ad — less fl_Time) is a win: pay times the
-		/// buffs the result screen adds (combo rank ×5 %, the staff's levels and special buffs, the company booster +100 %),
+		/// buffs the result screen adds (combo rank ×5 %, the staff's levels and special buffs, the cooperation, the company
+		/// booster +100 %, the conqueror's and the event buff),
 		/// the bonus letters' money (pay × it_Bonus %, as the run shows it), 1 % of pay a second left, the
 		/// item boxes picked up, company growth, devil-king EXE (+100; the bar full is a promotion, or fame
 		/// for a CEO), the runner's career, daily mission counts; a boss win opens one quiz.</summary>
@@ -139,10 +141,17 @@ namespace GameServer
 			// the combo rank as the result screen counts it from the gauge (steps 5, 10, 15 …), D 0 … SS 5
 			int it_ComboRank = 0;
 			for (float fl_Sum = 0; fl_Sum + (it_ComboRank + 1) * 5 <= r.F("fl_ComboGage") && it_ComboRank < 5; it_ComboRank++, fl_Sum += it_ComboRank * 5) { }
-			float fl_Buff = it_ComboRank * 5;
+			// none of the buffs below within 24 h of a time-zone change: the conqueror's while any user's RuleTheWorldBoost_v2
+			// hour runs, the user's work buff mails (event sort 4, sub sort "0") that run now, the company's cooperation
+			DateTime dt_Now = DateTime.UtcNow;
+			bool bl_BuffOn = dt_Now - State.Date(d, "dt_TimeZoneChangeTime") >= TimeSpan.FromHours(24);
+			int it_RuleTheWorldBuff = bl_BuffOn && r.state.al_User.Any(u => dt_Now - State.Date(u.jo_Data, "dt_RuleTheWorldBuffTime") < TimeSpan.FromHours(1)) ? it_ConquerorBuff : 0;
+			int it_EventBuff = !bl_BuffOn ? 0 : EventArray(d).OfType<JObject>().Where(j => (int)j["it_EventSort"] == 4 && (string)j["st_EventSubSort"] == "0"
+				&& State.Date(j, "dt_EventStartTime") <= dt_Now && dt_Now <= State.Date(j, "dt_EventFinishTime")).Sum(j => int.Parse((string)j["st_EventSubCount"]));
+			float fl_Buff = it_ComboRank * 5 + it_RuleTheWorldBuff + it_EventBuff;
 			int it_GrowBuff = 0;
 			JArray ja_Buff = new JArray();
-			reply.Add("it_Result", 1).Add("fl_ComboBoost", (float)fl_Buff).Add("it_RuleTheWorldBuff", 0).Add("it_EventBuff", 0);
+			reply.Add("it_Result", 1).Add("fl_ComboBoost", (float)(it_ComboRank * 5)).Add("it_RuleTheWorldBuff", it_RuleTheWorldBuff).Add("it_EventBuff", it_EventBuff);
 			if (it_ComIdx != -1)
 			{
 				JObject[] jo_Staff = new[] { "it_ComChr1", "it_ComChr2" }.Select(k => UserChr(d, (int)(jo_Com[k] ?? -1))).Where(j => j != null).ToArray();
@@ -159,8 +168,12 @@ namespace GameServer
 					ja_Buff.Add(new JObject(new JProperty("it_UserChrIdx", jo["it_UserChrIdx"]), new JProperty("it_UserChrBuffCount", jo["it_UserChrBuffCount"])));
 				}
 				bool bl_Boost = State.Date(jo_Com, "dt_ComBoostTime").AddMinutes(30) >= DateTime.UtcNow;
-				fl_Buff += it_LevelSum + it_ChrBuff + (bl_Boost ? 100 : 0);
-				reply.Add("it_ComChrLevelSum", it_LevelSum).Add("it_ComChrBuff", it_ChrBuff).Add("it_CooperationFame", 0).Add("it_CooperationBoost", 0).Add("it_ComBoost", bl_Boost ? 1 : 0);
+				// the partner's fame and the buff ComEdit shows for it: (partner − own fame)·2 + 20, held to 1..40
+				JToken jt_Co = bl_BuffOn ? State.List(d, "ja_CooperationList").FirstOrDefault(j => (int)j["it_ComIdx"] == it_ComIdx) : null;
+				int it_CoFame = jt_Co == null ? 0 : (int)jt_Co["it_UserDevilkingFame"];
+				int it_CoBoost = jt_Co == null ? 0 : Math.Clamp((it_CoFame - (int)State.Num(d, "it_UserDevilkingFame")) * 2 + 20, 1, 40);
+				fl_Buff += it_LevelSum + it_ChrBuff + it_CoBoost + (bl_Boost ? 100 : 0);
+				reply.Add("it_ComChrLevelSum", it_LevelSum).Add("it_ComChrBuff", it_ChrBuff).Add("it_CooperationFame", it_CoFame).Add("it_CooperationBoost", it_CoBoost).Add("it_ComBoost", bl_Boost ? 1 : 0);
 			}
 			long lg_Bonus = lg_Money * r.I("it_Bonus") / 100, lg_LeftTimeMoney = (long)(lg_Money * fl_LeftTime / 100f);
 			State.AddNum(d, "lg_UserMoney", (long)(lg_Money * (1 + fl_Buff * 0.01f)) + lg_Bonus + lg_LeftTimeMoney);

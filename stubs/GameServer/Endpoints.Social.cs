@@ -114,6 +114,8 @@ namespace GameServer
 				s.ht_LastResult.Clear();
 				for (int i = 0; i < al_Rank.Count; i++) s.ht_LastResult[al_Rank[i]] = Tuple.Create((long)i, (i + 1) / (float)al_Rank.Count);
 			}
+			// each user's place in the settled week (1 the winner, who may use the conqueror's buff; 0 not invested)
+			foreach (User u in r.state.al_User) State.Put(u.jo_Data, "it_PreUserRank", al_Rank.IndexOf(u.it_UserIdx) + 1);
 			s.ht_Approval.Clear();
 			s.dt_WeekBegin = dt_Now;
 			return s;

@@ -75,6 +75,7 @@ namespace Firebase.Messaging
 		public static void Unsubscribe(string topic) { hs_Topics.Remove(topic); }
 
 		// Player/tests: a push message. `title` and `body` fill the notification; every key is in Data.
+		// RawData is the message as FCM sends it: {"data": {…}, "notification": {"title", "body"}}.
 		public static void Deliver(IDictionary<string, string> data)
 		{
 			Dictionary<string, string> dt_Data = new Dictionary<string, string>(data);
@@ -85,7 +86,7 @@ namespace Firebase.Messaging
 			{
 				Data = dt_Data,
 				Notification = new FirebaseNotification { Title = st_Title, Body = st_Body },
-				RawData = JsonSerializer.Serialize(dt_Data)
+				RawData = JsonSerializer.Serialize(new { data = dt_Data, notification = new { title = st_Title, body = st_Body } })
 			});
 			Runtime.Enqueue(Flush);
 		}
