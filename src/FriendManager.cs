@@ -351,6 +351,12 @@ public class FriendManager : MonoBehaviour
                     saveData.getUserData().it_UserFriendCount = (int)jt_FriendCount;
                 }
 
+                // Removing a friend ends the cooperation with them too, so ComEdit asks for its cooperation data again.
+                if (st_Url == "FriendRemove")
+                {
+                    PlayerPrefs.SetInt("it_CooperationRefresh", 1);
+                }
+
                 Refresh();
             }
         }

@@ -77,13 +77,18 @@ public class MainJobTests
 		User user = g.NewPlayer("Orobas");
 		Put(g, user, "dt_UserDailyMissionTime", Now());
 		Put(g, user, "it_UserDailyMissionRun", 12);
+		Put(g, user, "it_UserDailyMissionCombo", 10);
 		string st_Out = g.Run(Then(Login, "call MainManager.OnClickDailyMission", "screen", "call MainManager.OnClickDailyMissionGet", "wait 1", "screen", Ok,
 			"call MainManager.OnClickDailyMissionGet", "wait 1", "screen"));
 		string[] st_Screens = st_Out.Split("scene: Main2");
 		Assert.Contains("tf_MissionList_0/Child1/Child1 = \"12 / 10\"", st_Screens[1]);
 		Assert.Contains(Popup("미션 아이템을 모두 받았습니다!"), st_Screens[2]);
 		Assert.Contains(Popup("달성도가 부족합니다"), st_Screens[3]);
-		Assert.Equal(0, State.Num(user.jo_Data, "it_UserDailyMissionIdx"));
+		Assert.Equal(1, State.Num(user.jo_Data, "it_UserDailyMissionIdx"));
+		// two slots reached: 100만 and a race ticket, once
+		Assert.Contains("MainManager/tx_Money = \"100만\"", st_Screens[2]);
+		Assert.Equal(100, State.Num(user.jo_Data, "lg_UserMoney"));
+		Assert.Equal(6, State.Num(user.jo_Data, "it_UserPVETicket"));
 	}
 
 	static object Mail(int it_Sort, string st_Title, string st_SubSort, string st_SubCount)

@@ -61,16 +61,20 @@ public class RaceJobTests
 		using Game g = new Game();
 		Rivals(g, "Rival1", "Rival2", "Rival3", "Rival4");
 		User belial = Ready(g, "Belial");
-		lock (g.Server.State) State.Put(belial.jo_Data, "it_UserDevilkingMaxSpeed", 80);
-		// The devil king (max speed 80), the bet left at 10 %: 10,000 of 100,000 staked; pool 5 x 400 + 10,000.
+		lock (g.Server.State)
+		{
+			State.Put(belial.jo_Data, "it_UserDevilkingMaxSpeed", 80);
+			State.Put(belial.jo_Data, "lg_UserMoney", 100030L);
+		}
+		// The devil king (max speed 80), the bet left at 10 %: 10,003 of 100,030 staked; pool 5 x 400 + 10,003, all of it to the first.
 		string st_First = g.Run(Then(ToPVE, new[] { "screen", "call PrepareToPVEManager.OnClickGoToPVE", "wait 80", "screen", "back", "wait 2", "scene" }));
 		Assert.Contains("PrepareToPVEManager/tx_Reward = \"1등 상금 2,000만\"", st_First);
 		Assert.Contains("tf_PVEResult/Child0/Child1/Child0 = \"1등\"", st_First);
-		Assert.Contains("tf_PVEResult/Child0/Child1/Child1/Child0 = \"1등 상금 <color=#B60400FF>12,000만</color>\"", st_First);
-		Assert.Contains("총 재산 <color=#FEB030FF>102,000만</color>", st_First);
+		Assert.Contains("tf_PVEResult/Child0/Child1/Child1/Child0 = \"1등 상금 <color=#B60400FF>12,003만</color>\"", st_First);
+		Assert.Contains("총 재산 <color=#FEB030FF>102,030만</color>", st_First);
 		Assert.Contains("Rival4\\n<size=25>0.000m</size>", st_First);
 		Assert.EndsWith("Main2", st_First.Trim());
-		Assert.Equal(102000, State.Num(belial.jo_Data, "lg_UserMoney"));
+		Assert.Equal(102030, State.Num(belial.jo_Data, "lg_UserMoney"));
 		Assert.Equal(4, State.Num(belial.jo_Data, "it_UserPVETicket"));
 		Assert.Equal(400, State.Num(belial.jo_Data, "db_UserDevilPoint"));
 		Assert.Equal(10, State.Num(belial.jo_Data, "it_UserFatigue"));

@@ -201,6 +201,8 @@ public class SocialJobTests
 		Assert.Contains("RuleTheWorldManager/tx_Label = \"친구 전체 순위\"", st_Screen[3]);
 		Assert.Contains("rt_TopRankList/Child2/Child0 = \"1위\\nSitri\"", st_Screen[3]);
 		Assert.Contains("rt_TopRankList/Child1/Child0 = \"2위 미정\"", st_Screen[3]);
+		Assert.Contains("RankItem(Clone)/tx_Name = \"Sitri\"", st_Screen[3]);
+		Assert.DoesNotContain("RankItem(Clone)/tx_Name = \"Beleth\"", st_Screen[3]);
 	}
 
 	[Fact]
@@ -220,7 +222,7 @@ public class SocialJobTests
 		Assert.Contains(Text("Zepar 마왕님은\r\n1 등을 하셨습니다"), st_Screen[1]);
 		Assert.Contains("RuleTheWorldManager/tx_RankingRewardButton = \"보상 받기\"", st_Screen[1]);
 		Assert.Contains("RuleTheWorldManager/tx_AllPosition = \"세계정복률 <size=60>투자 전</size>\"", st_Screen[1]);
-		Assert.Contains("BoxRare(Clone)", st_Screen[2]);
+		Assert.Contains("BoxRare(Clone)/tx_Item = \"" + Params.getShopName(Params.ShopSort.Reinforce) + " 1개\"", st_Screen[2]);
 		Assert.Equal(1, State.ShopCount(user.jo_Data, 1));
 		Assert.Equal(10, State.Num(user.jo_Data, "it_UserRuleTheWorldMaxRank"));
 		Assert.Equal(1, State.Num(user.jo_Data, "it_UserRuleTheWorldWinCount"));
@@ -363,7 +365,10 @@ public class SocialJobTests
 		Assert.Equal(7, (int)((JArray)State.Get(vassago.jo_Data, "ja_CooperationList"))[0]["it_ComIdx"]);
 
 		// removing the friend ends the cooperation on both sides
-		As(g, a, FriendScene, "call FriendManager.OnClickEdit", "call FriendItemControl.OnClickRemove", "wait 1");
+		string st_Removed = As(g, a, FriendScene, "call FriendManager.OnClickEdit", "call FriendItemControl.OnClickRemove", "wait 1",
+			"call FriendManager.OnClickBack", "wait 1", Open("ComEdit"), "screen");
+		Assert.Contains("scene: ComEdit", st_Removed);
+		Assert.DoesNotContain("Sitri", st_Removed.Split("scene: ComEdit")[1]);
 		Assert.Empty((JArray)State.Get(sitri.jo_Data, "ja_CooperationList"));
 		Assert.Empty((JArray)State.Get(vassago.jo_Data, "ja_CooperationList"));
 	}

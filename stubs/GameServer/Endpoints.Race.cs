@@ -101,7 +101,8 @@ namespace GameServer
 			int it_Behind = al_Runner.Count(x => x.fl < fl_Distance);
 
 			long lg_Prize = entry.lg_Prize;
-			State.AddNum(d, "lg_UserMoney", it_Result < 4 ? lg_Prize / 4 * (4 - it_Result) : 0);
+			// paid as the result screen shows it: the whole prize to the first, then quarters (truncated) down to the fourth
+			State.AddNum(d, "lg_UserMoney", it_Result == 0 ? lg_Prize : it_Result < 4 ? lg_Prize / 4 * (4 - it_Result) : 0);
 
 			// Devil points: 100 for each runner left behind; the rank is the last ja_RankList step reached.
 			double db_Point = Math.Max(0, (double)(State.Get(d, "db_UserDevilPoint") ?? 0)) + it_Behind * 100;

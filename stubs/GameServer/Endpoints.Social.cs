@@ -164,8 +164,8 @@ namespace GameServer
 			JArray ja_Box = new JArray();
 			if (tp_Result.Item1 < 3 || tp_Result.Item2 <= 0.9f)
 			{
-				// box item 201: one reinforcement (shop item 1)
-				ja_Box.Add(new JObject(new JProperty("it_Sort", 201), new JProperty("it_Count", 1)));
+				// box item 301 (BoxControl: 3xx shop item xx): one reinforcement (shop item 1)
+				ja_Box.Add(new JObject(new JProperty("it_Sort", 301), new JProperty("it_Count", 1)));
 				State.SetShopCount(r.Data, 1, State.ShopCount(r.Data, 1) + 1);
 			}
 			// best grade reached (1 top 90 % … 7 top 1 %, 8-10 third to first) and first places in a row

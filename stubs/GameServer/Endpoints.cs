@@ -112,7 +112,10 @@ namespace GameServer
 			return Copy(new Reply(), r.Data, "it_UserFatigue", "dt_UserFatigueTime").Add("it_ShopCount", it_Count - 1);
 		}
 
-		/// <summary>Claims the daily mission slots reached (goals as the client shows them).</summary>
+		// each daily mission slot's reward (a plain choice; the client shows none): {reward code (0 money, 2 skin pieces, 3 PVE tickets), count}
+		static readonly int[,] it_DailyMissionRewardList = { { 0, 100 }, { 3, 1 }, { 2, 1 }, { 0, 300 }, { 3, 2 }, { 2, 2 }, { 0, 1000 } };
+
+		/// <summary>Claims the daily mission slots reached (goals as the client shows them) and grants their rewards.</summary>
 		public static Reply DailyMission(Req r)
 		{
 			Reply reply = new Reply();
@@ -122,8 +125,10 @@ namespace GameServer
 				+ (State.Num(r.Data, "it_UserDailyMissionPVE") >= 5 ? 1 : 0) + (State.Num(r.Data, "it_UserDailyMissionRuleTheWorld") >= 1 ? 1 : 0)
 				+ (State.Num(r.Data, "it_UserDailyMissionInsentive") >= 10 ? 1 : 0);
 			if (it_Success <= State.Num(r.Data, "it_UserDailyMissionIdx")) return new Reply(Codes.LACK, "DailyMission Lack");
+			for (long i = State.Num(r.Data, "it_UserDailyMissionIdx") + 1; i <= it_Success; i++) Grant(r, it_DailyMissionRewardList[i, 0], it_DailyMissionRewardList[i, 1]);
 			State.Put(r.Data, "it_UserDailyMissionIdx", it_Success);
-			return reply.Add("it_UserDailyMissionIdx", it_Success);
+			return Copy(reply, r.Data, "lg_UserMoney").Add("it_UserDailyMissionIdx", it_Success)
+				.Add("jt_UserPVETicket", State.Num(r.Data, "it_UserPVETicket")).Add("jt_UserSkinPiece", State.Num(r.Data, "it_UserSkinPiece"));
 		}
 
 		public static Reply EventList(Req r) { return new Reply().Add("ja_EventList", EventArray(r.Data)); }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's player: opens scenes from its scene table, runs the frame loop and takes the
-// typed commands of design.md (wait, call, set, click, back, tap, push, screen, scene, quit).
+// typed commands the README lists (wait, call, set, click, back, tap, push, screen, scene, quit).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -37,6 +37,12 @@ public class GamePlayer
 	{
 		{ "GoToWorkManager.tf_YourDataList", 4 }, { "PrepareToPVEManager.tf_RankList", 6 }, { "PrepareToPVEManager.tf_UserChrRankList", 9 },
 		{ "PrepareToAngelComManager.tf_SelectedList", 10 }, { "PrepareToAngelComManager.tf_SelectList", 8 }
+	};
+	// Scene objects that the scene holds inside another: "<manager>.<field>" → the manager's fields placed in it, in
+	// order (RuleTheWorld's three friend dividers, the last children of the rank list that its setData keeps).
+	static readonly Dictionary<string, string[]> dt_SceneChildren = new Dictionary<string, string[]>
+	{
+		{ "RuleTheWorldManager.rt_SurroundRankList", new[] { "rt_FriendDivider", "rt_FacebookFriendDivider", "rt_TwitterFriendDivider" } }
 	};
 	static readonly Assembly game = Assembly.Load("Assembly-CSharp");
 
@@ -80,6 +86,11 @@ public class GamePlayer
 			Transform tf = ((GameObject)t.GetField(st_Path[0]).GetValue(c_Manager)).transform;
 			foreach (string st_Child in st_Path.Skip(1)) tf = tf.GetChild(int.Parse(st_Child));
 			tf.gameObject.AddComponent(game.GetType(kv.Value));
+		}
+		foreach (KeyValuePair<string, string[]> kv in dt_SceneChildren.Where(kv => kv.Key.StartsWith(st_Manager + ".")))
+		{
+			Transform tf = ((Component)t.GetField(kv.Key.Substring(st_Manager.Length + 1)).GetValue(c_Manager)).transform;
+			foreach (string st_Field in kv.Value) ((Component)t.GetField(st_Field).GetValue(c_Manager)).transform.SetParent(tf);
 		}
 		foreach (KeyValuePair<string, int> kv in dt_SceneRows.Where(kv => kv.Key.StartsWith(st_Manager + ".")))
 		{
