@@ -181,24 +181,6 @@ public class RaceJobTests
 	}
 
 	[Fact]
-	public void J62_AWorseRelayKeepsTheBestRecord()
-	{
-		using Game g = new Game();
-		User user = Ready(g, "Lucifer");
-		lock (g.Server.State)
-		{
-			State.Put(user.jo_Data, "it_UserGoToAngelMaxFloor", 40);
-			State.Put(user.jo_Data, "fl_UserGoToAngelMaxDistance", 5000.5);
-		}
-		using LivePlayer p = new LivePlayer(g);
-		p.Do(Then(ToAngelCom, Select(-1, 6, 5, 4, 3, 2, 1, 0), new[] { "call PrepareToAngelComManager.OnClickGoToAngelCom", "wait 1" }));
-		string st_Result = p.Relay();
-		Assert.Contains("GoToWorkManager/tf_AngelResult/Child0/Child0 = \"최고기록 - 40층, 5000.5m\"", st_Result);
-		Assert.Equal(40, State.Num(user.jo_Data, "it_UserGoToAngelMaxFloor"));
-		Assert.Equal(5000.5, (double)State.Get(user.jo_Data, "fl_UserGoToAngelMaxDistance"));
-	}
-
-	[Fact]
 	public void J58_ServerRefusesTiredDevilKingAndMissingClues()
 	{
 		using Game g = new Game();

@@ -15,7 +15,6 @@ namespace GameServer
 		public class Cooperation { public int it_CooperationIdx, it_FromIdx, it_ToIdx, it_State; }  // it_State 0 asked, 1 cooperating
 		public List<Friend> al_Friend = new List<Friend>();
 		public List<Cooperation> al_Cooperation = new List<Cooperation>();
-		public HashSet<string> hs_Hidden = new HashSet<string>();                                    // "<user>:<sort>:<hidden user>"
 		public int it_NextIdx = 1;
 		/// <summary>This week's investment per user and region; the week began at dt_WeekBegin (UTC).</summary>
 		public Dictionary<int, long[]> ht_Approval = new Dictionary<int, long[]>();
@@ -412,12 +411,9 @@ namespace GameServer
 			return Copy(new Reply(), r.Data, "it_UserFriendCount");
 		}
 
-		/// <summary>Hides a social-network friend (it_FriendSort 0 Facebook, 1 Twitter) from this user's lists.</summary>
-		public static Reply FriendHide(Req r)
-		{
-			Social(r.state).hs_Hidden.Add(r.user.it_UserIdx + ":" + r.I("it_FriendSort") + ":" + r.I("it_UserIdx", -1));
-			return new Reply();
-		}
+		/// <summary>Hides a social-network friend (it_FriendSort 0 Facebook, 1 Twitter): no social network is linked here,
+		/// so those lists are empty and there is nothing to hide.</summary>
+		public static Reply FriendHide(Req r) { return new Reply(); }
 
 		/// <summary>The game friends (with the cooperation state between the two) and the new-friend notices, which are
 		/// then cleared. No social network is linked here, so its two lists are empty.</summary>

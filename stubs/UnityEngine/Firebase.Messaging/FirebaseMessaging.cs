@@ -42,8 +42,6 @@ namespace Firebase.Messaging
 		// Messages that arrive before anyone listens wait for the first handler, as in the SDK.
 		static readonly List<FirebaseMessage> al_Pending = new List<FirebaseMessage>();
 
-		public static IReadOnlyCollection<string> Topics { get { return hs_Topics; } }
-
 		static string NewToken() { return "fcm-" + Guid.NewGuid().ToString("N"); }
 
 		public static event EventHandler<TokenReceivedEventArgs> TokenReceived

@@ -10,13 +10,11 @@ namespace UnityEngine
 	{
 		public readonly Dictionary<string, int> ints = new Dictionary<string, int>();
 		public readonly List<string> triggers = new List<string>();
-		public string lastTrigger { get { return triggers.Count == 0 ? null : triggers[triggers.Count - 1]; } }
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1f;
 		public void SetTrigger(string name) { triggers.Add(name); }
 		public void SetInteger(string name, int value) { ints[name] = value; }
-		public int GetInteger(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }
 	}
 
 	public class AudioSource : Behaviour

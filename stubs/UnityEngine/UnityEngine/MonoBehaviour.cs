@@ -33,7 +33,6 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { Runtime.StopCoroutines(this, c => c.methodName == methodName); }
 		public void StopCoroutine(IEnumerator routine) { Runtime.StopCoroutines(this, c => c.routine == routine); }
 		public void StopCoroutine(Coroutine routine) { Runtime.StopCoroutines(this, c => c == routine); }
-		public void StopAllCoroutines() { Runtime.StopCoroutines(this, c => true); }
 	}
 
 	public class YieldInstruction { }

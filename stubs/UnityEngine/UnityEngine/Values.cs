@@ -111,7 +111,6 @@ namespace UnityEngine
 	{
 		// Setting: PLAYER_SEED fixes the sequence (the tests set it, so a run is the same each time).
 		static System.Random rd = int.TryParse(Environment.GetEnvironmentVariable("PLAYER_SEED"), out int seed) ? new System.Random(seed) : new System.Random();
-		public static void InitState(int seed) { rd = new System.Random(seed); }
 		// Unity: the int version excludes max (and returns min when max <= min); the float version includes it.
 		public static int Range(int min, int max) { return max <= min ? min : rd.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)rd.NextDouble() * (max - min); }
