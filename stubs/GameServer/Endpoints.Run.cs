@@ -144,7 +144,7 @@ namespace GameServer
 			// none of the buffs below within 24 h of a time-zone change: the conqueror's while any user's RuleTheWorldBoost_v2
 			// hour runs, the user's work buff mails (event sort 4, sub sort "0") that run now, the company's cooperation
 			DateTime dt_Now = DateTime.UtcNow;
-			bool bl_BuffOn = dt_Now - State.Date(d, "dt_TimeZoneChangeTime") >= TimeSpan.FromHours(24);
+			bool bl_BuffOn = !TimeZoneLocked(d);
 			int it_RuleTheWorldBuff = bl_BuffOn && r.state.al_User.Any(u => dt_Now - State.Date(u.jo_Data, "dt_RuleTheWorldBuffTime") < TimeSpan.FromHours(1)) ? it_ConquerorBuff : 0;
 			int it_EventBuff = !bl_BuffOn ? 0 : EventArray(d).OfType<JObject>().Where(j => (int)j["it_EventSort"] == 4 && (string)j["st_EventSubSort"] == "0"
 				&& State.Date(j, "dt_EventStartTime") <= dt_Now && dt_Now <= State.Date(j, "dt_EventFinishTime")).Sum(j => int.Parse((string)j["st_EventSubCount"]));
@@ -169,7 +169,7 @@ namespace GameServer
 				}
 				bool bl_Boost = State.Date(jo_Com, "dt_ComBoostTime").AddMinutes(30) >= DateTime.UtcNow;
 				// the partner's fame and the buff ComEdit shows for it: (partner − own fame)·2 + 20, held to 1..40
-				JToken jt_Co = bl_BuffOn ? State.List(d, "ja_CooperationList").FirstOrDefault(j => (int)j["it_ComIdx"] == it_ComIdx) : null;
+				JToken jt_Co = bl_BuffOn ? (State.Get(d, "ja_CooperationList") as JArray)?.FirstOrDefault(j => (int)j["it_ComIdx"] == it_ComIdx) : null;
 				int it_CoFame = jt_Co == null ? 0 : (int)jt_Co["it_UserDevilkingFame"];
 				int it_CoBoost = jt_Co == null ? 0 : Math.Clamp((it_CoFame - (int)State.Num(d, "it_UserDevilkingFame")) * 2 + 20, 1, 40);
 				fl_Buff += it_LevelSum + it_ChrBuff + it_CoBoost + (bl_Boost ? 100 : 0);

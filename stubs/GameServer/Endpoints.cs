@@ -136,7 +136,7 @@ namespace GameServer
 		/// <summary>Takes every item mail (event sort 1): grants its rewards and removes it.</summary>
 		public static Reply EventItemReceive(Req r)
 		{
-			if (DateTime.UtcNow - State.Date(r.Data, "dt_TimeZoneChangeTime") < TimeSpan.FromHours(24)) return new Reply(Codes.LACK, "TimeZoneChange Lack");
+			if (TimeZoneLocked(r.Data)) return new Reply(Codes.LACK, "TimeZoneChange Lack");
 			JArray ja_Event = EventArray(r.Data);
 			foreach (JToken jt in ja_Event.Where(j => (int)j["it_EventSort"] == 1).ToList())
 			{
@@ -186,6 +186,9 @@ namespace GameServer
 				"it_UserAngelEvidence", "it_UserSkinPiece", "dt_UserADFreeFinishTime", "ja_UserMaterialList", "ja_WeaponList", "ja_UserShopList");
 			return reply.Add("jo_NotifData", NotifData(r.Data));
 		}
+
+		/// <summary>Within 24 h of a time-zone change no mail items or buffs are taken, as the game tells the user.</summary>
+		static bool TimeZoneLocked(JObject d) { return DateTime.UtcNow - State.Date(d, "dt_TimeZoneChangeTime") < TimeSpan.FromHours(24); }
 
 		public static Reply TimeZoneChange(Req r)
 		{
