@@ -704,7 +704,8 @@ public partial class GoToWorkManager : MonoBehaviour
                         // people move toward or with the player.
                         while ((fl_NextMonholeXPos - fl_BeforeXPos) < 10)
                         {   // 오브젝트 겹침 방지
-                            fl_NextMonholeXPos = (fl_People - userControl.transform.localPosition.x - (stageData.fl_PeopleGap / 2)) * userControl.getMaxSpeed() / (2.2f + userControl.getMaxSpeed()) + userControl.getXPos();
+                            fl_NextMonholeXPos = (fl_People - userControl.transform.localPosition.x - (stageData.fl_PeopleGap / 2)) * userControl.getMaxSpeed() / (2.2f + userControl.getMaxSpeed()) + userControl.getXPos()
+                                + (gameSort == Params.GameSort.Boss ? 0f : it_CurrentStage * stageData.it_MapCount * 20f);
                             fl_People += stageData.fl_PeopleGap;
                         }
                     }
@@ -721,7 +722,7 @@ public partial class GoToWorkManager : MonoBehaviour
                     fl_NextMonholeXPos += UnityEngine.Random.Range(70f, 200f);
                 }
 
-                go.GetComponent<ManholeControl>().setData(fl_NextMonholeXPos - it_CurrentStage * stageData.it_MapCount * 20f, UnityEngine.Random.Range(0, 3));
+                go.GetComponent<ManholeControl>().setData(fl_NextMonholeXPos - (gameSort == Params.GameSort.Boss ? 0f : it_CurrentStage * stageData.it_MapCount * 20f), UnityEngine.Random.Range(0, 3));
             }
         }
     }
