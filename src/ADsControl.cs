@@ -174,10 +174,8 @@ public class ADsControl : MonoBehaviour {
         if (Advertisement.isInitialized && bl_ADColonyInitialize && bl_ADMobInitialize)
         {
             go_Loading.SetActive(false);
-            if (Show() == 2)
-            {
-                onEmpty();
-            }
+            // Show already invokes onEmpty when no network has an ad ready.
+            Show();
         }
         else
         {
@@ -301,6 +299,7 @@ public class ADsControl : MonoBehaviour {
                 if (interstitialAd != null)
                 {
                     AdColony.Ads.ShowAd(interstitialAd);
+                    interstitialAd = null;
 
                     return true;
                 }
