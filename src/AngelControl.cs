@@ -66,8 +66,8 @@ public class AngelControl : MonoBehaviour
                 {
                     if (bl_KnockBack)
                     {
-                        // fl_SpeedY is never reset, so a second knock-back starts with whatever
-                        // vertical speed the last one ended with.
+                        // fl_SpeedY is reset by KnockBack, so every knock-back starts with the
+                        // full upward speed.
                         fl_PosX = transform.localPosition.x + fl_SpeedX * Time.fixedDeltaTime;
                         fl_PosY = transform.localPosition.y + fl_SpeedY * Time.fixedDeltaTime;
 
@@ -205,6 +205,7 @@ public class AngelControl : MonoBehaviour
         // Horizontal knock-back speed is four times the distance; with the 0.25 s hop it travels
         // roughly that distance.
         fl_SpeedX = fl_Distance * 4;
+        fl_SpeedY = 5;
     }
 
     public void Crash()

@@ -93,8 +93,8 @@ public class PeopleControl : MonoBehaviour {
                         // object rises for 0.125 s and lands after about 0.25 s.
                         fl_SpeedY-=fl_Gravity*Time.fixedDeltaTime;
 
-                        // Landing clamps y to the ground and ends the knockback; fl_SpeedY is not
-                        // reset, so a second knockback starts already falling.
+                        // Landing clamps y to the ground and ends the knockback; KnockBack resets
+                        // fl_SpeedY, so a second knockback starts with the full upward speed.
                         if(fl_Y<=0) {
                             fl_Y=0;
                             bl_KnockBack=false;
@@ -453,6 +453,7 @@ public class PeopleControl : MonoBehaviour {
         // Horizontal knockback speed is four times the distance, e.g. Crash passes 1 and gives 4
         // units/s.
         fl_SpeedX=fl_Distance*4;
+        fl_SpeedY=5;
     }
 
     public void Crash() {
