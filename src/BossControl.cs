@@ -73,7 +73,7 @@ public abstract class BossControl : MonoBehaviour {
 						unitState = Params.UnitState.Normal;
 						// Clamping before resetting the state means the boss never overshoots its
 						// slot; onCrashAfter then lets subclasses resume attacking.
-						if (onCrashAfter != null) onCrashAfter();
+						if (bl_CrashMotion && onCrashAfter != null) onCrashAfter();
 					}
 				}
 			}
