@@ -615,8 +615,8 @@ public partial class ChrManager : MonoBehaviour
         {
             // 라이트업 안 됨
             im_ChrNow.color = new Color(0, 0, 0);
-            // The "coming later" state shows tx_Yet and hides the mission list. Career, buff and
-            // stat texts are not reset in this branch.
+            // The "coming later" state shows tx_Yet and hides the mission list. Career, buff
+            // description and stat texts are not reset in this branch.
             tx_Info.text = Params.getChrBeforeInfo((Params.ChrSort)it_ChrIdx);
 
             go_Skill.SetActive(false);
@@ -624,6 +624,11 @@ public partial class ChrManager : MonoBehaviour
             // The mission list is hidden because these characters cannot be unlocked yet.
             tf_Mission.gameObject.SetActive(false);
             tx_Yet.gameObject.SetActive(true);
+
+            im_ChrNow.raycastTarget = false;
+            tx_BuffTime.text = string.Empty;
+            tx_BuffTime.GetComponent<Animator>().SetTrigger("Initial");
+            bl_BuffActive = false;
 
             bt_UserChrMain.interactable = false;
             bt_Reinforce.interactable = false;
