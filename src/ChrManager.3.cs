@@ -27,7 +27,7 @@ public partial class ChrManager : MonoBehaviour
             }
         }
 
-        if (chrSort == chrSort2)
+        if (chrSort == chrSort2 && Params.getChrActiveCountList(chrSort) != null)
         {
             tf_Mission.gameObject.SetActive(true);
             tx_Schedule.gameObject.SetActive(false);
