@@ -46,9 +46,14 @@ public partial class ChrManager : MonoBehaviour{
         //오디오
         audioControl.PlayButtonClick();
         // Removing an entry shifts the later picks one place left. After that, Count points at the
-        // last slot that was filled, so that slot is the one cleared. The shown sprites in earlier
-        // slots are not moved to match the list.
+        // last slot that was filled, so that slot is the one cleared. The slots from the removed one
+        // on are redrawn to match the list.
         al_ComposeWeaponList.RemoveAt(it_Index);
+        for (int s = it_Index; s < al_ComposeWeaponList.Count; s++) {
+            int it_Idx = (int)al_ComposeWeaponList[s];
+            im_WeaponComposeList[s].sprite = Resources.Load(Params.getWeaponPath(saveData.getWeaponData(it_Idx).it_WeaponRank, saveData.getWeaponData(it_Idx).it_WeaponStatOrder), typeof(Sprite)) as Sprite;
+            im_WeaponComposeList[s].transform.GetChild(0).GetChild(0).GetComponent<Text>().text = "+" + saveData.getWeaponData(it_Idx).it_WeaponLevel;
+        }
         im_WeaponComposeList[al_ComposeWeaponList.Count].sprite = Resources.Load("Images/UIs/Weapon/0", typeof(Sprite)) as Sprite;
         im_WeaponComposeList[al_ComposeWeaponList.Count].transform.GetChild(0).gameObject.SetActive(false);
         im_WeaponComposeList[al_ComposeWeaponList.Count].transform.GetChild(0).GetChild(0).GetComponent<Text>().text = "+0";
