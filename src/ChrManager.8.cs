@@ -173,7 +173,14 @@ public partial class ChrManager : MonoBehaviour
                     // value is set from the reply or to 0.
                     if (jo_ChrReinforce_v3["Header"]["Message"].ToString() == "ReinforceCount Not Exists")
                     {
-                        saveData.getUserChrDataByChrIdx((Params.ChrSort)(int)jo_ChrReinforce_v3["Data"]["it_ChrIdx"]).it_UserChrReinforceCount = (int)jo_ChrReinforce_v3["Data"]["it_UserChrReinforceCount"];
+                        if ((int)jo_ChrReinforce_v3["Data"]["it_ChrIdx"] == -1)
+                        {
+                            saveData.getUserDevilkingData().it_UserDevilkingReinforceCount = (int)jo_ChrReinforce_v3["Data"]["it_UserChrReinforceCount"];
+                        }
+                        else
+                        {
+                            saveData.getUserChrDataByChrIdx((Params.ChrSort)(int)jo_ChrReinforce_v3["Data"]["it_ChrIdx"]).it_UserChrReinforceCount = (int)jo_ChrReinforce_v3["Data"]["it_UserChrReinforceCount"];
+                        }
                         SetChrData();
                         GameObject go_PopupClone4 = Instantiate(Resources.Load("Prefabs/UIs/Popup")) as GameObject;
                         go_PopupClone4.GetComponent<PopupControl>().setData(PopupControl.Mode.NoClose, GameObject.Find("UI").transform,
@@ -215,8 +222,8 @@ public partial class ChrManager : MonoBehaviour
                 JObject jo_ChrBuffReceive = JObject.Parse(unityWebRequest.downloadHandler.text);
                 if (jo_ChrBuffReceive["Header"]["Code"].ToString() == WWWHelper.OK)
                 {
-                    // Input and the close button are turned back on only in the OK and LACK
-                    // branches.
+                    // Input and the close button are turned back on in the OK, LACK and
+                    // NOT_EXISTS branches.
                     eventSystem.enabled = true;
                     bt_Close.interactable = true;
                     audioControl.SubPlayEffectSound(Params.AudioClip.ItemGet);
@@ -247,6 +254,8 @@ public partial class ChrManager : MonoBehaviour
                 }
                 else if (jo_ChrBuffReceive["Header"]["Code"].ToString() == WWWHelper.NOT_EXISTS)
                 {
+                    eventSystem.enabled = true;
+                    bt_Close.interactable = true;
                     // it_TimeMachineUse tells which resource failed. 1 zeroes the saved ticket
                     // count. 2 clears the ad-free finish time. Any other value shows nothing.
                     if ((int)jo_ChrBuffReceive["Data"]["it_TimeMachineUse"] == 1)
