@@ -1245,9 +1245,11 @@ public class ComEditManager : MonoBehaviour
 
                 if_ComName.text = string.Empty;
 
-                // The found panel always opens on Asia and an empty name. The area arrows are not
-                // reset here.
+                // The found panel always opens on Asia and an empty name. The area arrows are
+                // reset to match.
                 it_Area = (int)Params.ComAreaSort.Asia;
+                go_AreaLeft.SetActive(false);
+                go_AreaRight.SetActive(true);
                 tx_Area.text = Language.getWord(Language.Scene.Com, "아시아");
 
                 go_ComMake.SetActive(true);
@@ -1673,7 +1675,7 @@ public class ComEditManager : MonoBehaviour
                     // first company that holds the character, so "other company" and "colleague"
                     // take priority over the generic join or locked state. A character no company
                     // holds takes its state from the last company looked at.
-                    for (int j = 0; j < saveData.getComList().Length; j++)
+                    for (int j = 0; j <= 3; j++)
                     {
                         if (saveData.hasComDataByComPos(j))
                         {
