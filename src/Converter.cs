@@ -14,15 +14,15 @@ public class Converter {
         return st_Data;
     }
     /// <summary>
-    /// Reads the bytes as big-endian: {0,0,1,2} gives 258. On little-endian platforms the caller's
-    /// array is reversed in place, so reading the same array a second time gives the other order.
+    /// Reads the bytes as big-endian: {0,0,1,2} gives 258. On little-endian platforms the first four bytes
+    /// of the caller's array are reversed in place, so reading the same array a second time gives the other order.
     /// The array needs at least 4 bytes.
     /// </summary>
     public static int ByteArrayToInt(byte[] bt_ByteArray)
     {
         // 바이트 배열의 순서를 받아들이는 플래폼의 순서와 일치시킴
         if (BitConverter.IsLittleEndian)
-            Array.Reverse(bt_ByteArray);
+            Array.Reverse(bt_ByteArray, 0, 4);
 
         return BitConverter.ToInt32(bt_ByteArray, 0);
     }
@@ -35,13 +35,13 @@ public class Converter {
         return BitConverter.GetBytes(it_Integer);
     }
     /// <summary>
-    /// Needs at least 2 bytes and reverses the caller's array in place, like ByteArrayToInt.
+    /// Needs at least 2 bytes and reverses the first two of the caller's array in place, like ByteArrayToInt.
     /// </summary>
     public static short ByteArrayToShort(byte[] bt_ByteArray)
     {
         // 바이트 배열의 순서를 받아들이는 플래폼의 순서와 일치시킴
         if (BitConverter.IsLittleEndian)
-            Array.Reverse(bt_ByteArray);
+            Array.Reverse(bt_ByteArray, 0, 2);
         
         return BitConverter.ToInt16(bt_ByteArray, 0);
     }
@@ -50,7 +50,7 @@ public class Converter {
     {
         // 바이트 배열의 순서를 받아들이는 플래폼의 순서와 일치시킴
         if (BitConverter.IsLittleEndian)
-            Array.Reverse(bt_ByteArray);
+            Array.Reverse(bt_ByteArray, 0, 2);
 
         return BitConverter.ToUInt16(bt_ByteArray, 0);
     }
