@@ -168,6 +168,7 @@ public class FriendChrControl : MonoBehaviour
         // 일단 마왕
         if (it_ChrIdx == -1)
         {
+            im_ChrNow.color = Color.white;
             im_Emblem.sprite = Resources.Load("Images/UIs/Icons/Emblem", typeof(Sprite)) as Sprite;
             tx_Career.text = Language.getWord(Language.Scene.Chr, "마왕");
             tx_Level.text = Language.getWord(Language.Scene.Chr, "경력") + " 0";
