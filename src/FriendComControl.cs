@@ -87,6 +87,10 @@ public class FriendComControl : MonoBehaviour
         {
             ja_CooperationList = (JArray)jt_CooperationList;
         }
+        else
+        {
+            ja_CooperationList = new JArray();
+        }
 
         JToken jt_CooperationState;
         if (jo_FriendData.TryGetValue("jo_CooperationState", out jt_CooperationState))
@@ -245,9 +249,8 @@ public class FriendComControl : MonoBehaviour
             int it_UserDevilkingFame = -1;
 
             // Finds the cooperation entry whose it_ComIdx matches this company; only the first
-            // match is used. This reads ja_CooperationList without a null check, so setData must
-            // have received "ja_CooperationList" before any company that exists in jo_ComList is
-            // drawn.
+            // match is used. setData stores an empty list when "ja_CooperationList" is missing, so
+            // every company is then drawn without a partner.
             for (int i = 0; i < ja_CooperationList.Count; i++)
             {
                 if ((int)jo_ComInfo["it_ComIdx"] == (int)ja_CooperationList[i]["it_ComIdx"])
