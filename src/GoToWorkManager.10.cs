@@ -668,6 +668,12 @@ public partial class GoToWorkManager : MonoBehaviour
             }
             else if (jo_Json["Header"]["Code"].ToString() == WWWHelper.ERROR)
             {
+                GameObject go_Popup = Instantiate(Resources.Load("Prefabs/UIs/Popup")) as GameObject;
+                go_Popup.GetComponent<PopupControl>().setData(PopupControl.Mode.NoClose, GameObject.Find("UI").transform, Language.getWord(Language.Scene.GoToWork, "회사 출근"), Language.getWord(Language.Scene.GoToWork, "확인되지 않은 달리기 입니다\r\n게임을 다시 시작합니다"), Language.getWord(Language.Scene.GoToWork, "확인"));
+                go_Popup.GetComponent<PopupControl>().setOnClickAction(() => 
+                {
+                    SceneManager.LoadScene("Loading");
+                });
             }
         }
     }
