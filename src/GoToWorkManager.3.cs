@@ -230,9 +230,9 @@ public partial class GoToWorkManager : MonoBehaviour {
                     // The map position and X position are captured before MakeUser replaces
                     // userControl, so the new hero can be placed where the old one stopped.
                     int it_MapPos = userControl.getZPos();
-                    // The time limit always comes from the first character's strength. Example: a
+                    // The time limit comes from the new character's strength. Example: a
                     // strength of 50 gives 10 * 150 / 100 = 15 seconds.
-                    fl_Time = 10 * (stageData.ja_ChrOrderList[0].it_ChrStrength + 100) / 100.0f;
+                    fl_Time = 10 * (stageData.ja_ChrOrderList[stageData.it_ChrOrder].it_ChrStrength + 100) / 100.0f;
                     ChangeIconList();
                     float fl_XPos = userControl.getXPos();
                     MakeUser();

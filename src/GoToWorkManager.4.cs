@@ -401,9 +401,9 @@ public partial class GoToWorkManager : MonoBehaviour {
 
 						userControl.FinishTime();
 
-						// The time is based on the first character's strength, not the current
-						// one's. For example, strength 50 gives 10 * 150 / 100 = 15 seconds.
-						fl_Time = 10 * (stageData.ja_ChrOrderList[0].it_ChrStrength + 100) / 100f; // 10 * (체력 + 100) / 100
+						// The time is based on the current character's strength.
+						// For example, strength 50 gives 10 * 150 / 100 = 15 seconds.
+						fl_Time = 10 * (stageData.ja_ChrOrderList[stageData.it_ChrOrder].it_ChrStrength + 100) / 100f; // 10 * (체력 + 100) / 100
 						ChangeIconList();
 
 						float xPos = userControl.getXPos();
