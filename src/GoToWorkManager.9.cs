@@ -342,6 +342,7 @@ public partial class GoToWorkManager : MonoBehaviour
         // Pausing during the countdown stops it, so it cannot set the time scale back to 1 while
         // the game is paused.
         StopCoroutine("PauseCancelCountDown");
+        eventSystem.enabled = true;
     }
 
     public void PauseRunCancel()//실행에서 일시정지로
@@ -364,7 +365,7 @@ public partial class GoToWorkManager : MonoBehaviour
         );
         go_PauseRun.SetActive(false);
         StartCoroutine("PauseCancelCountDown");
-        // Input is turned off for the whole countdown and turned back on only at its last step.
+        // Input is turned off for the whole countdown and turned back on at its last step, or when a pause stops it.
         eventSystem.enabled = false;
     }
 
