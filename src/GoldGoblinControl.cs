@@ -34,7 +34,7 @@ public class GoldGoblinControl : MonoBehaviour
                 // check end.
                 if (transform.localPosition.y != 0.0F)
                 {
-                    float fl_YPos = transform.localPosition.y - 100 * Time.fixedDeltaTime;
+                    float fl_YPos = transform.localPosition.y - 100 * Time.deltaTime;
 
                     if (fl_YPos <= 0)
                     {
@@ -58,7 +58,7 @@ public class GoldGoblinControl : MonoBehaviour
                     }
 
                     // Runs along lane 1 at 3 plus the wind speed.
-                    fl_PosX = transform.localPosition.x + (3.0F + fl_WindSpeed) * Time.fixedDeltaTime;
+                    fl_PosX = transform.localPosition.x + (3.0F + fl_WindSpeed) * Time.deltaTime;
 
                     transform.localPosition = new Vector3(fl_PosX, 0, Params.fl_ZPosList[1]);
                 }

@@ -71,7 +71,8 @@ namespace UnityEngine.StandIn
 		{
 			Time.it_Frame++;
 			it_Stage = 0;
-			Time.db_Time += FRAME * Time.timeScale;
+			Time.db_Delta = FRAME * Time.timeScale;
+			Time.db_Time += Time.db_Delta;
 			Time.db_Real += FRAME;
 			Action a;
 			for (int n = actions.Count; n > 0 && actions.TryDequeue(out a); n--)

@@ -64,7 +64,7 @@ namespace UnityEngine
 	// The player's clock: each frame is 1/30 s of real time, scaled by timeScale for game time.
 	public sealed class Time
 	{
-		internal static double db_Time, db_Fixed, db_Real;
+		internal static double db_Time, db_Fixed, db_Real, db_Delta;
 		internal static bool bl_InFixed;
 		internal static int it_Frame;
 
@@ -72,6 +72,7 @@ namespace UnityEngine
 		public static float time { get { return (float)(bl_InFixed ? db_Fixed : db_Time); } }
 		public static float fixedTime { get { return (float)db_Fixed; } }
 		public static float fixedDeltaTime { get; set; } = 1f / 30f;
+		public static float deltaTime { get { return bl_InFixed ? fixedDeltaTime : (float)db_Delta; } }
 	}
 
 	public sealed class Screen
