@@ -198,12 +198,16 @@ public class IntroManager : MonoBehaviour {
 	
 	/// <summary>
 	/// Skipping only reports when the tutorial has not been watched, and the scene then changes in
-	/// the response handler; otherwise this does nothing.
+	/// the response handler; otherwise the main scene loads at once.
 	/// </summary>
 	public void OnClickIntroSkip () {
         if(SaveData.Instance().getUserData().it_UserTutorialWatch == 0)
         {
             wwwHelper.post("TutorialWatch", null, true, null);
+        }
+        else
+        {
+            SceneManager.LoadScene("Main2");
         }
 	}
 

@@ -298,7 +298,8 @@ public class MainJobTests
 		User user = g.NewPlayer("Marbas");
 		string st_Out = g.Run(Then(Login, "call MainManager.OnClickSceneLoad Chr2", "screen", "call MainManager.OnClickRankClose",
 			"call MainManager.OnClickSceneLoad PrepareToAngelCom", "screen", Ok, "call MainManager.OnClickStory", "call StoryItemControl.OnClickShow", "wait 1", "scene",
-			"call IntroManager.ShowDialog 9", "wait 1", "call MainManager.OnClickSceneLoad PrepareToWork", "wait 1", "scene"));
+			"call IntroManager.ShowDialog 9", "wait 1", "call MainManager.OnClickStory", "call StoryItemControl.OnClickShow", "wait 1", "call IntroManager.OnClickIntroSkip", "wait 1",
+			"call MainManager.OnClickSceneLoad PrepareToWork", "wait 1", "scene"));
 		string[] st_Screens = st_Out.Split("scene: Main2");
 		Assert.Contains("[panel] MainManager/go_Rank", st_Screens[1]);
 		Assert.Contains(Popup("아직 모든 마왕군들이 모이지 않았어요!\r\n(아스마다까지 영입해야 이용가능)"), st_Screens[2]);
