@@ -623,7 +623,14 @@ public class LoadingManager : MonoBehaviour
 		go_TermChange.SetActive(false);
 
 		WWWForm form = new WWWForm();
-		form.AddField("st_UserPlayerId", st_UserPlayerId);
+		if (st_UserPlayerId != null)
+		{
+			form.AddField("st_UserPlayerId", st_UserPlayerId);
+		}
+		else if (st_DGGUserPlayerId != null && st_DGGUserPlayerId != "")
+		{
+			form.AddField("st_UserPlayerId", st_DGGUserPlayerId);
+		}
 		form.AddField("st_UserFCMToken", st_UserFCMToken);
 		form.AddField("it_UserVersion", 121 + "");
 		// Same login as the other paths, except it_TermAgree is "1". This confirms the changed

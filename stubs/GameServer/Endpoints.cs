@@ -20,7 +20,7 @@ namespace GameServer
 		{
 			string st_PlayerId = r.S("st_UserPlayerId");
 			User user = !string.IsNullOrEmpty(st_PlayerId) ? r.state.ByPlayerId(st_PlayerId)
-				: r.user ?? (r.I("it_TermAgree") == 1 ? r.state.us_TermPending : null);
+				: r.user;
 			if (user == null)
 			{
 				user = r.state.AddUser(st_PlayerId);
@@ -33,7 +33,6 @@ namespace GameServer
 			user.st_UserFCMToken = r.S("st_UserFCMToken") ?? user.st_UserFCMToken;
 			if (user.bl_TermChanged && r.I("it_TermAgree") != 1)
 			{
-				r.state.us_TermPending = user;
 				return new Reply(Codes.TERM_CHECK).Add("st_UserToken", user.st_UserToken);
 			}
 			user.bl_TermChanged = false;

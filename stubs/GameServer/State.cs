@@ -27,7 +27,6 @@ namespace GameServer
 		public List<User> al_User = new List<User>();
 		public Dictionary<string, User> ht_UserByToken = new Dictionary<string, User>();
 		public Dictionary<string, User> ht_UserByPlayerId = new Dictionary<string, User>();
-		public User us_TermPending;         // the last user answered TERM_CHECK (a guest's Play sends no id)
 		/// <summary>Coupon number → {st_EventSubSort, st_EventSubCount} (reward codes as in the mailbox).</summary>
 		public Dictionary<string, JObject> ht_Coupon = new Dictionary<string, JObject>();
 		public HashSet<string> hs_Receipt = new HashSet<string>();
