@@ -835,8 +835,8 @@ public class MainManager : MonoBehaviour
         GameObject go_Dialog = Instantiate(Resources.Load("Prefabs/UIs/Dialog")) as GameObject;
         go_Dialog.GetComponent<DialogControl>().setQuizIdx(it_Index);
         go_Dialog.GetComponent<DialogControl>().SetData(DialogControl.DialogSort.AsmodeusQuiz, false, 0, delegate {
-            // Each closed quiz chains the next index. The wrap happens on the following call.
-            Asmodeus(it_Index + 1);
+            // Each closed quiz chains the next index, wrapping to 0 after the last entry.
+            Asmodeus((it_Index + 1) % DialogControl.st_AsmodeusQuizList.Length);
         });
     }
 
