@@ -30,7 +30,7 @@ public class GetItemControl : MonoBehaviour
         // Drop arc from a goblin hit; stops when landed or once collected.
         if (bl_GoldGoblin && !bl_Get)
         {
-            float fl_XPos = transform.localPosition.x + (fl_SpeedX * Time.fixedDeltaTime);
+            float fl_XPos = transform.localPosition.x + (fl_SpeedX * Time.deltaTime);
             // Height starts at 1.15 with upward speed fl_SpeedY under gravity 20.
             float fl_YPos = 1.15F + (fl_SpeedY * fl_Time) + (-20 * fl_Time * fl_Time / 2);
             // z moves linearly from the start lane to the target lane over fl_MaxTime.
@@ -38,10 +38,10 @@ public class GetItemControl : MonoBehaviour
 
             transform.localPosition = new Vector3(fl_XPos, fl_YPos, fl_ZPos);
 
-            fl_Time += Time.fixedDeltaTime;
+            fl_Time += Time.deltaTime;
 
             // Forward speed falls by 5 per second of flight.
-            fl_SpeedX -= 5 * Time.fixedDeltaTime;
+            fl_SpeedX -= 5 * Time.deltaTime;
 
             if (fl_Time >= fl_MaxTime)
             {

@@ -27,17 +27,17 @@ public class MoneyControl : MonoBehaviour
         // Flies on the same arc as a goblin-dropped item box until it lands or is collected.
         if (bl_GoldGoblin && !bl_Get)
         {
-            float fl_XPos = transform.localPosition.x + (fl_SpeedX * Time.fixedDeltaTime);
+            float fl_XPos = transform.localPosition.x + (fl_SpeedX * Time.deltaTime);
             // Gravity 20 from height 1.15; it lands when fl_Time reaches fl_MaxTime.
             float fl_YPos = 1.15F + (fl_SpeedY * fl_Time) + (-20 * fl_Time * fl_Time / 2);
             float fl_ZPos = Params.fl_ZPosList[it_InitPosZ] + (Params.fl_ZPosList[it_NewZPos] - Params.fl_ZPosList[it_InitPosZ]) / fl_MaxTime * fl_Time;
 
             transform.localPosition = new Vector3(fl_XPos, fl_YPos, fl_ZPos);
 
-            fl_Time += Time.fixedDeltaTime;
+            fl_Time += Time.deltaTime;
 
             // Forward speed drops by 5 per second of flight.
-            fl_SpeedX -= 5 * Time.fixedDeltaTime;
+            fl_SpeedX -= 5 * Time.deltaTime;
 
             if (fl_Time >= fl_MaxTime)
             {
