@@ -983,9 +983,9 @@ public partial class PrepareToWorkManager : MonoBehaviour
 
             tx_StageLevel.text = Language.getWord(Language.Scene.PrepareToWork, "스테이지 레벨 ") + it_LevelDifficultyCheck;
 
-            // A step that would bring the shown level to 0 or below is skipped. The level resets
+            // A step above 0 that would bring the shown level to 0 or below is skipped. The level resets
             // to -1 and the method calls itself to wrap round to step 0.
-            if (it_LevelDifficultyCheck <= 0)
+            if (it_LevelDifficultyCheck <= 0 && it_StageLevel != 0)
             {
                 it_StageLevel = -1;
                 ChangeStageLevel();
