@@ -1067,9 +1067,10 @@ public class RuleTheWorldManager : MonoBehaviour
 
         for (int i = 0; i < ja_MyAreaPositionList.Count; i++)
         {
-            // Each area marker is scaled by 1 minus the percentile. With a stored -1 (not
-            // invested), the scale becomes 2.
-            rt_AreaPositionList[i].localScale = new Vector2(1 - (float)ja_MyAreaPositionList[i]["fl_MyAreaPosition"], 1 - (float)ja_MyAreaPositionList[i]["fl_MyAreaPosition"]);
+            // Each area marker is scaled by 1 minus the percentile. A stored -1 (not
+            // invested) gives a scale of 0, which hides the marker.
+            float fl_Scale = (float)ja_MyAreaPositionList[i]["fl_MyAreaPosition"] == -1 ? 0 : 1 - (float)ja_MyAreaPositionList[i]["fl_MyAreaPosition"];
+            rt_AreaPositionList[i].localScale = new Vector2(fl_Scale, fl_Scale);
         }
     }
 
