@@ -665,14 +665,19 @@ public class ShopControl : MonoBehaviour {
     {
         GameObject.Find("Audio(Clone)").GetComponent<AudioControl>().PlayButtonClick();
 
-        // The stone check uses the undiscounted price, even when a sale label shows a lower one.
-        if (saveData.getUserData().it_UserDevilGold < saveData.getDataShop(Params.ShopSort.NameChange).it_ShopDevilGold)
+        // The stone check uses the price shown on the set button, with any active sale applied.
+        int it_NamePrice = saveData.getDataShop(Params.ShopSort.NameChange).it_ShopDevilGold;
+        if (saveData.getDataShop((Params.ShopSort)it_ShopIdx).it_ShopSale != 0 && Util.getParsedDate(saveData.getDataShop((Params.ShopSort)it_ShopIdx).dt_ShopSaleStart) <= Util.NowTime() && Util.getParsedDate(saveData.getDataShop((Params.ShopSort)it_ShopIdx).dt_ShopSaleFinish) >= Util.NowTime())
+        {
+            it_NamePrice = (int)(saveData.getDataShop(Params.ShopSort.NameChange).it_ShopDevilGold * (100 - saveData.getDataShop((Params.ShopSort)it_ShopIdx).it_ShopSale) / 100f);
+        }
+        if (saveData.getUserData().it_UserDevilGold < it_NamePrice)
         {
             GameObject go_Popup = Instantiate(Resources.Load("Prefabs/UIs/Popup")) as GameObject;
             go_Popup.GetComponent<PopupControl>().setData(PopupControl.Mode.NoClose,
                 GameObject.Find("UI").transform,
                 Language.getWord(Language.Scene.Prefabs, "마계석 부족"),
-                Language.getWord(Language.Scene.Prefabs, "마계석이 부족합니다\r\n\r\n필요 마계석 ") + Util.getUnitNumber(saveData.getDataShop(Params.ShopSort.NameChange).it_ShopDevilGold) + Language.getWord(Language.Scene.Prefabs, "개\r\n현재 마계석 ") + Util.getUnitNumber(saveData.getUserData().it_UserDevilGold) + Language.getWord(Language.Scene.Prefabs, "개"),
+                Language.getWord(Language.Scene.Prefabs, "마계석이 부족합니다\r\n\r\n필요 마계석 ") + Util.getUnitNumber(it_NamePrice) + Language.getWord(Language.Scene.Prefabs, "개\r\n현재 마계석 ") + Util.getUnitNumber(saveData.getUserData().it_UserDevilGold) + Language.getWord(Language.Scene.Prefabs, "개"),
                 Language.getWord(Language.Scene.Prefabs, "확인"));
         }
         else if (tx_DevilkingName.text.Trim().Length == 0 || it_NameCount == 0)
