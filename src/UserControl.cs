@@ -774,7 +774,7 @@ public class UserControl : MonoBehaviour
                             }
                         }
                     }
-                    else if (it_SkillIdx == 5 && it_SkillIdx == 6 && col.tag == "Obstacle")
+                    else if ((it_SkillIdx == 5 || it_SkillIdx == 6) && col.tag == "Obstacle")
                     {
                         if (col.GetComponent<CatControl>() != null)
                             onComboStop(Params.CrashSort.Cat);
@@ -1608,7 +1608,6 @@ public class UserControl : MonoBehaviour
             if (fl_FeverTime == 0 && fl_MiniFeverTime == 0)
             {
                 animatorTrigger = Params.AnimatorTrigger.Run;
-                StartCoroutine(Invincible(1));
                 cameraControl("CameraZoomOut");
                 onButtonActive(Params.ButtonActive.ActiveAll);
                 // When a fever-finish callback is set, a 3 s invincibility run is started as well.
@@ -2023,7 +2022,11 @@ public class UserControl : MonoBehaviour
         if (unitState != Params.UnitState.Fever)
         {
             if (unitState == Params.UnitState.Skill && it_SkillIdx == 2)
+            {
                 cameraControl("CameraZoomOut");
+                GetComponent<BoxCollider>().center = Params.v3_ColliderInitialCenter;
+                GetComponent<BoxCollider>().size = Params.v3_ColliderInitialSize;
+            }
             StartCoroutine(Invincible(1.5f));
             v2_CurrentSpeed.x = -5 * fl_Strength;
             addMoveData(Params.MoveSort.BigCrash);
