@@ -6,7 +6,7 @@ public class ManholeControl : MonoBehaviour
     {
         Item,
         Obstacle,
-        Normal, // 비 오는 날 맨홀 (00.GoToWorkManager.cs): Item 이 아니라 발사하지 않는다
+        Normal, // 비 오는 날 맨홀 (GoToWorkManager.LanesAndObstacles.cs): Item 이 아니라 발사하지 않는다
         Moving
     }
 

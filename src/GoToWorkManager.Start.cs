@@ -72,7 +72,7 @@ public partial class GoToWorkManager : MonoBehaviour
         al_DiffAreaList = new ArrayList(), al_DiffStageList = new ArrayList(), al_RainCirclePoolList = new ArrayList(),
         al_StageDistanceList = new ArrayList(), al_TimeMachineList = new ArrayList();
     Hashtable ht_ChrDistanceList = new Hashtable();
-    // 보너스 글자 3개. 세 번째를 먹으면 남은 보너스는 지운다 (GoToWorkManager.3.cs)
+    // 보너스 글자 3개. 세 번째를 먹으면 남은 보너스는 지운다 (GoToWorkManager.RunLoop.cs)
     int[] it_GetBonusList = new int[3];
     float[] fl_GetItemPosList;
     Vector2 v2_ScreenSize;
