@@ -5,13 +5,11 @@ using System.Text;
 public class Converter {
     public static byte[] getByteArray(string st_Data)
     {
-        byte[] bt_Data = Encoding.UTF8.GetBytes(st_Data);
-        return bt_Data;
+        return Encoding.UTF8.GetBytes(st_Data);
     }
     public static string getString(byte[] bt_ByteArray)
     {
-        string st_Data = Encoding.UTF8.GetString(bt_ByteArray);
-        return st_Data;
+        return Encoding.UTF8.GetString(bt_ByteArray);
     }
     /// <summary>
     /// Reads the bytes as big-endian: {0,0,1,2} gives 258. On little-endian platforms the first four bytes

@@ -189,7 +189,7 @@ public class PrepareToPVEManager : MonoBehaviour
             go.GetComponent<DialogControl>().SetData(DialogControl.DialogSort.State9, true, 1, delegate
             {
                 WWWForm wf = new WWWForm();
-                wf.AddField("it_UserTutorialWatch", (int)9);
+                wf.AddField("it_UserTutorialWatch", 9);
                 wwwHelper.post("TutorialWatch", null, true, wf);
             });
         }
