@@ -49,10 +49,10 @@ public partial class ChrManager : MonoBehaviour{
         // last slot that was filled, so that slot is the one cleared. The slots from the removed one
         // on are redrawn to match the list.
         al_ComposeWeaponList.RemoveAt(it_Index);
-        for (int s = it_Index; s < al_ComposeWeaponList.Count; s++) {
-            int it_Idx = (int)al_ComposeWeaponList[s];
-            im_WeaponComposeList[s].sprite = Resources.Load(Params.getWeaponPath(saveData.getWeaponData(it_Idx).it_WeaponRank, saveData.getWeaponData(it_Idx).it_WeaponStatOrder), typeof(Sprite)) as Sprite;
-            im_WeaponComposeList[s].transform.GetChild(0).GetChild(0).GetComponent<Text>().text = "+" + saveData.getWeaponData(it_Idx).it_WeaponLevel;
+        for (int i = it_Index; i < al_ComposeWeaponList.Count; i++) {
+            int it_WeaponIdx = (int)al_ComposeWeaponList[i];
+            im_WeaponComposeList[i].sprite = Resources.Load(Params.getWeaponPath(saveData.getWeaponData(it_WeaponIdx).it_WeaponRank, saveData.getWeaponData(it_WeaponIdx).it_WeaponStatOrder), typeof(Sprite)) as Sprite;
+            im_WeaponComposeList[i].transform.GetChild(0).GetChild(0).GetComponent<Text>().text = "+" + saveData.getWeaponData(it_WeaponIdx).it_WeaponLevel;
         }
         im_WeaponComposeList[al_ComposeWeaponList.Count].sprite = Resources.Load("Images/UIs/Weapon/0", typeof(Sprite)) as Sprite;
         im_WeaponComposeList[al_ComposeWeaponList.Count].transform.GetChild(0).gameObject.SetActive(false);
