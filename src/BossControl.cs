@@ -278,7 +278,7 @@ public abstract class BossControl : MonoBehaviour {
 				// Each surviving hit moves the target slot one knockback distance further.
 				it_BossPos++;
 				// With crash motion off the boss still becomes invincible and slides to the next
-				// slot, but no crash animation or onCrash handler runs.
+				// slot, but no crash animation, onCrash or onCrashAfter handler runs.
 				if (bl_CrashMotion) transformControl.Crash();
             }
                 

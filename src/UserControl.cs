@@ -1610,7 +1610,7 @@ public class UserControl : MonoBehaviour
                 animatorTrigger = Params.AnimatorTrigger.Run;
                 cameraControl("CameraZoomOut");
                 onButtonActive(Params.ButtonActive.ActiveAll);
-                // When a fever-finish callback is set, a 3 s invincibility run is started as well.
+                // When a fever-finish callback is set, the invincibility lasts 3 s instead of 1 s.
                 if (onFeverFinish != null)
                 {
                     onFeverFinish();
@@ -1737,7 +1737,7 @@ public class UserControl : MonoBehaviour
                     cameraControl("CameraZoomIn");
 
                     // Skill 2 swaps in a larger collider for its 3 seconds. Every way out of skill
-                    // 2 must restore Params.v3_ColliderInitial* (SkillActiveTime, Stop, Finish).
+                    // 2 must restore Params.v3_ColliderInitial* (SkillActiveTime, Stop, Finish, BigCrash).
                     GetComponent<BoxCollider>().center = Params.v3_ColliderDevilkingTransformCenter;
                     GetComponent<BoxCollider>().size = Params.v3_ColliderDevilkingTransformSize;
 
