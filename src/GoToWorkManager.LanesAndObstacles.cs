@@ -685,7 +685,8 @@ public partial class GoToWorkManager : MonoBehaviour
             // Outside Boss mode, the player x is offset by the distance of the earlier stages
             // (stage × maps × 20). The manhole x stored in fl_NextMonholeXPos is therefore global,
             // and it is converted back to stage-local on the last line.
-            if (userControl.getXPos() + (gameSort == Params.GameSort.Boss ? 0f : it_CurrentStage * stageData.it_MapCount * 20f) + 10 > fl_NextMonholeXPos)
+            float fl_StageOffset = gameSort == Params.GameSort.Boss ? 0f : it_CurrentStage * stageData.it_MapCount * 20f;
+            if (userControl.getXPos() + fl_StageOffset + 10 > fl_NextMonholeXPos)
             {   // 플레이어 전방 10에서 맨홀 생성 : 비 오는 날 움직이는 맨홀 약 67% 확률 발생
                 GameObject go = Instantiate(oj_Manhole, tf_Items) as GameObject;
                 // A rain manhole is Moving 2 times in 3. Stage 1 of Boss mode never uses the rain
@@ -704,8 +705,7 @@ public partial class GoToWorkManager : MonoBehaviour
                         // people move toward or with the player.
                         while ((fl_NextMonholeXPos - fl_BeforeXPos) < 10)
                         {   // 오브젝트 겹침 방지
-                            fl_NextMonholeXPos = (fl_People - userControl.transform.localPosition.x - (stageData.fl_PeopleGap / 2)) * userControl.getMaxSpeed() / (2.2f + userControl.getMaxSpeed()) + userControl.getXPos()
-                                + (gameSort == Params.GameSort.Boss ? 0f : it_CurrentStage * stageData.it_MapCount * 20f);
+                            fl_NextMonholeXPos = (fl_People - userControl.transform.localPosition.x - (stageData.fl_PeopleGap / 2)) * userControl.getMaxSpeed() / (2.2f + userControl.getMaxSpeed()) + userControl.getXPos() + fl_StageOffset;
                             fl_People += stageData.fl_PeopleGap;
                         }
                     }
@@ -722,7 +722,7 @@ public partial class GoToWorkManager : MonoBehaviour
                     fl_NextMonholeXPos += UnityEngine.Random.Range(70f, 200f);
                 }
 
-                go.GetComponent<ManholeControl>().setData(fl_NextMonholeXPos - (gameSort == Params.GameSort.Boss ? 0f : it_CurrentStage * stageData.it_MapCount * 20f), UnityEngine.Random.Range(0, 3));
+                go.GetComponent<ManholeControl>().setData(fl_NextMonholeXPos - fl_StageOffset, UnityEngine.Random.Range(0, 3));
             }
         }
     }
