@@ -592,6 +592,10 @@ public partial class ChrManager : MonoBehaviour
         }
         else
         {
+            // Closing leaves only the scene's own back-key entry, as Awake set it: the panel's own
+            // button closes it without the back key taking its entries off.
+            BackKeyControl.RemoveAllClose();
+            BackKeyControl.AddClose(delegate() { BackMain(); });
             bl_Reinforce = false;
             bt_Initialize.gameObject.SetActive(false);
             bt_UserChrMain.gameObject.SetActive(true);
